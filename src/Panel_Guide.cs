@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Panel_Guide : MonoBehaviour
+{
+    public GameObject goSliding;
+}
