@@ -165,7 +165,7 @@ public class Config_Cannon : SceneConfigBase
             Cannonball cannonball = AvoidPoints[i];
             if (cannonball == null)
                 continue;
-            for (int j = 0, jLength = cannonball.AvoidPoints.Length; j < jLength; j++)
+            for (int j = 0, jLength = cannonball.AvoidPoints.Count; j < jLength; j++)
             {
                 Vector3 temp = pos - cannonball.AvoidPoints[j].position;
                 // Height is ignored so only horizontal closeness picks the avoid point.

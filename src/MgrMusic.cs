@@ -40,6 +40,13 @@ public class MgrMusic : MonoBehaviour
     public const string Bgm_Main = "BGM_Main";
     public const string Bgm_Combat = "BGM_Fight";
     public const string Sound_Click = "Clip_Click";
+    /// <summary>
+    /// Sound clip names.
+    /// </summary>
+    public static class Clip
+    {
+        public const string Clip_Running = "Clip_Running";
+    }
 
     /// <summary>
     /// 音频剪辑Dictionary

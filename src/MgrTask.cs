@@ -19,6 +19,21 @@ public class MgrTask : Singleton<MgrTask>
         OpenGameChest=10
 
     }
+    /// <summary>
+    /// Values of TaskInfo.Status; 0 is a task still in progress.
+    /// </summary>
+    public enum TaskStatus
+    {
+        CanRecv = 1,
+        Recved = 2,
+    }
+    /// <summary>
+    /// Task table groups.
+    /// </summary>
+    public enum TaskGrpSign
+    {
+        Daily = 1,
+    }
     public static void Record(TaskType type, string condition = null, long num = 1)
     {
         // A null condition is sent as an empty string so listeners can compare conditions without

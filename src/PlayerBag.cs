@@ -80,7 +80,7 @@ public class PlayerBag : BasePrefData<PlayerBag>
         Save();
     }
 
-    public void Upgrade(string uid, int lv, int exp)
+    public void Upgrade(string uid, int lv = 1, int exp = 0)
     {
         var p = Data.Find(i => i.Uid == uid);
         if (p == null)

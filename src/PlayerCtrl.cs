@@ -3,7 +3,6 @@ using UnityEngine;
 using BehaviorDesigner.Runtime;
 using GameScript;
 using CSEffect;
-using UIEffect;
 
 /// <summary>
 /// Drives one fighter: owns its state objects, HP, damage handling, revive invulnerability and
@@ -334,7 +333,7 @@ public class PlayerCtrl : MonoBehaviour
     /// <summary>
     /// 发挥角色逻辑
     /// </summary>
-    public void OnDamage(PlayerCtrl atker, float power, int damage)
+    public void OnDamage(PlayerCtrl atker = null, float power = 0, int damage = 0)
     {
         // Critical is out of 1000: Critical = 10 gives a 1% chance, adding CritDamage (30 + 10 =
         // 40).

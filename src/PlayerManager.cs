@@ -49,7 +49,7 @@ public class PlayerManager : MonoBehaviour
     /// Nearest valid fighter on the XZ plane within range, or null; fighters in the air, climbing,
     /// caught or in water are skipped.
     /// </summary>
-    public PlayerCtrl GetNearPlayer(Transform trans, Transform rotationTrans, float range, bool face, float faceAngle = 70)
+    public PlayerCtrl GetNearPlayer(Transform trans, Transform rotationTrans, float range = 999, bool face = false, float faceAngle = 70)
     {
         // 99999 is the starting "no match yet" squared distance; range limits the result anyway.
         float nearDisSqrt = 99999;

@@ -161,7 +161,7 @@ public class WndItemAdsGift : MonoBehaviour
     /// </summary>
     /// <param name="title"></param>
     /// <param name="desc"></param>
-    public void RefreshLocalText(int title, int desc)
+    public void RefreshLocalText(int title, int desc = 0)
     {
         CommonFunction.SetTxt(txtTitle, title);
 

@@ -1,0 +1,163 @@
+// The host's part of the engine stand-in (Unity's player is not available here): boots a scene, runs
+// frames and delivers what a player's finger would (clicks, toggles, typing, drags, keys). The start
+// program (Program.cs) and the tests drive the game through this class.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Player
+{
+    public static class Host
+    {
+        /// <summary>Exceptions that the game's callbacks threw during frames.</summary>
+        public static List<Exception> Errors => Engine.Exceptions;
+
+        /// <summary>Drops everything and loads scene 0 (MainUI) as the player does at start.</summary>
+        public static void Boot(bool idleMode = false)
+        {
+            Engine.Reset();
+            Scenes.IdleMode = idleMode;
+            SceneManager.Builder = Scenes.Build;
+            SceneManager.BuildScenes = Scenes.BuildOrder;
+            SceneManager.LoadScene(0);
+        }
+
+        public static void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++) Engine.Frame();
+        }
+
+        /// <summary>Runs frames until the given seconds of game time have passed (at most that many seconds × 100 of frames).</summary>
+        public static void Wait(float seconds)
+        {
+            float until = Time.time + seconds;
+            int limit = Mathf.CeilToInt(seconds / Time.FrameSeconds) * 100 + 1;
+            for (int i = 0; i < limit && Time.time < until; i++) Engine.Frame();
+        }
+
+        static IEnumerable<GameObject> Roots() => Engine.AllObjects().Where(g => g.transform.parent == null);
+
+        /// <summary>The object at PATH (names from a root joined by '/'), active or not; null if none.</summary>
+        public static GameObject Find(string path)
+        {
+            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+            foreach (var root in Roots().Where(r => r.name == parts[0]))
+            {
+                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
+                if (t != null) return t.gameObject;
+            }
+            return null;
+        }
+
+        static GameObject Active(string path)
+        {
+            GameObject go = Find(path);
+            if (go == null) throw new ArgumentException("no object at " + path);
+            if (!go.activeInHierarchy) throw new ArgumentException("not active: " + path);
+            return go;
+        }
+
+        static PointerEventData Pointer(GameObject go)
+        {
+            var data = new PointerEventData(EventSystem.current);
+            Vector3 p = go.transform.position;
+            data.position = data.pressPosition = new Vector2(p.x, p.y);
+            return data;
+        }
+
+        /// <summary>A tap: pointer down, up and click, each on the nearest object up the hierarchy that handles it.</summary>
+        public static void Click(string path)
+        {
+            GameObject go = Active(path);
+            var data = Pointer(go);
+            Send(go, data, ExecuteEvents.pointerDownHandler);
+            Send(go, data, ExecuteEvents.pointerUpHandler);
+            if (Send(go, data, ExecuteEvents.pointerClickHandler) == null) throw new ArgumentException("nothing to click at " + path);
+        }
+
+        static GameObject Send<T>(GameObject go, BaseEventData data, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
+        {
+            for (Transform t = go.transform; t != null; t = t.parent)
+                if (t.gameObject.GetComponents<T>().Length > 0)
+                {
+                    ExecuteEvents.Execute(t.gameObject, data, f);
+                    return t.gameObject;
+                }
+            return null;
+        }
+
+        public static void Toggle(string path)
+        {
+            var toggle = Active(path).GetComponents<UnityEngine.UI.Toggle>().FirstOrDefault();
+            if (toggle == null) throw new ArgumentException("no toggle at " + path);
+            if (toggle.interactable) toggle.isOn = !toggle.isOn;
+        }
+
+        /// <summary>Types TEXT into the input field (its text, then end-edit).</summary>
+        public static void Type(string path, string text)
+        {
+            GameObject go = Active(path);
+            var input = go.GetComponents<InputField>().FirstOrDefault();
+            var tmp = go.GetComponents<TMP_InputField>().FirstOrDefault();
+            if (input != null) { input.text = text; input.onEndEdit.Invoke(input.text); }
+            else if (tmp != null) { tmp.text = text; tmp.onEndEdit.Invoke(tmp.text); }
+            else throw new ArgumentException("no input field at " + path);
+        }
+
+        /// <summary>A drag by (dx, dy) screen units: begin-drag, drag, end-drag.</summary>
+        public static void Drag(string path, float dx, float dy)
+        {
+            GameObject go = Active(path);
+            var data = Pointer(go);
+            Send(go, data, ExecuteEvents.pointerDownHandler);
+            Send(go, data, ExecuteEvents.beginDragHandler);
+            data.delta = new Vector2(dx, dy);
+            data.position += data.delta;
+            Send(go, data, ExecuteEvents.dragHandler);
+            Send(go, data, ExecuteEvents.endDragHandler);
+            Send(go, data, ExecuteEvents.pointerUpHandler);
+        }
+
+        public static void Key(string name) => Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
+
+        /// <summary>The active hierarchy under PATH (or every root): names, and each text, toggle state and sprite name.</summary>
+        public static string Tree(string path = null)
+        {
+            var sb = new StringBuilder();
+            if (string.IsNullOrEmpty(path)) foreach (var r in Roots().Where(g => g.activeInHierarchy)) Print(r, 0, sb);
+            else Print(Active(path), 0, sb);
+            return sb.ToString();
+        }
+
+        static void Print(GameObject go, int depth, StringBuilder sb)
+        {
+            sb.Append(' ', depth * 2).Append(go.name);
+            foreach (var c in go.GetComponents<Component>())
+            {
+                switch (c)
+                {
+                    case Text t: sb.Append(" \"").Append(t.text).Append('"'); break;
+                    case TMP_Text t: sb.Append(" \"").Append(t.text).Append('"'); break;
+                    case UnityEngine.UI.Toggle t: sb.Append(t.isOn ? " [on]" : " [off]"); break;
+                    case Image i when i.sprite != null: sb.Append(" <").Append(i.sprite.name).Append('>'); break;
+                }
+            }
+            sb.Append('\n');
+            foreach (Transform child in go.transform)
+                if (child.gameObject.activeSelf) Print(child.gameObject, depth + 1, sb);
+        }
+
+        /// <summary>What the player does at quit: OnApplicationQuit, then PlayerPrefs written.</summary>
+        public static void Quit()
+        {
+            Engine.Broadcast("OnApplicationQuit");
+            PlayerPrefs.Save();
+        }
+    }
+}

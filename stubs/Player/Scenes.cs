@@ -1,0 +1,39 @@
+// The host's scene table (no scene files exist): for each scene, the part of its file that the code needs
+// and can't get elsewhere — the root objects (each named after its first component type) and the few
+// inspector values that no default gives. Everything else is filled as Unity's deserializer leaves it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        /// <summary>Build order: MainUI = 0, Fight = 1. Maps and the gym are Addressables scenes.</summary>
+        public static readonly string[] BuildOrder = { "MainUI", "Fight" };
+
+        /// <summary>SingletonManager.EnableIdleMode of the boot scene (the start's --idle).</summary>
+        public static bool IdleMode;
+
+        static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]>
+        {
+            ["MainUI"] = new[] { "SingletonManager", "LoadingCanvas", "MgrMusic", "TimerDriver", "AdsManager", "EventReportManager",
+                "UnityIAPManeger", "MgrUIText", "MgrMainUI", "GamePool" },
+            ["Fight"] = new string[0],
+        };
+
+        static readonly Dictionary<string, Action> setup = new Dictionary<string, Action>();
+
+        static Type Resolve(string name) => typeof(Scenes).Assembly.GetType(name);
+
+        /// <summary>Builds the scene's objects (SceneManager calls this inside its load).</summary>
+        public static void Build(string scene)
+        {
+            if (!roots.TryGetValue(scene, out var list)) throw new ArgumentException("no scene " + scene + " in the scene table");
+            var specs = list.Select(r => r.Split('+').Select(Resolve).ToArray()).Where(t => t.All(x => x != null)).ToList();
+            Engine.CreateRoots(specs);
+            if (setup.TryGetValue(scene, out var action)) action();
+        }
+    }
+}
