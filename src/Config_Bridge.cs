@@ -218,7 +218,7 @@ public class Config_Bridge : SceneConfigBase
     {
         // The clock only advances while the mode is Start, so pauses before the fight do not
         // count.
-        if (GameModeManager.Instance.Mode != GameModeState.Start)
+        if (GameModeManager.Instance.GameMode.ModeState1 != GameModeBase.ModeState.Start)
         {
             return;
         }

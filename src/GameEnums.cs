@@ -91,16 +91,17 @@ public enum FitnessType
 }
 
 /// <summary>
-/// Gold and Diamond are 1 and 2: daily shop prices are drawn from that range.
+/// A currency's value is its id in reward strings ("2_50" is 50 gems, "6_12" 12 skin coins); Gold
+/// and Diamond are 1 and 2, as daily shop prices are drawn from that range.
 /// </summary>
 public enum RewardType
 {
     Gold = 1,
     Diamond = 2,
     Item = 3,
-    SkinCoin = 4,
+    Exp = 4,
     Chest = 5,
-    Exp = 6,
+    SkinCoin = 6,
     Energy = 7,
 }
 

@@ -5,10 +5,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Player
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         /// <summary>Build order: MainUI = 0, Fight = 1. Maps and the gym are Addressables scenes.</summary>
         public static readonly string[] BuildOrder = { "MainUI", "Fight" };
@@ -19,11 +20,16 @@ namespace Player
         static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]>
         {
             ["MainUI"] = new[] { "SingletonManager", "LoadingCanvas", "MgrMusic", "TimerDriver", "AdsManager", "EventReportManager",
-                "UnityIAPManeger", "MgrUIText", "MgrMainUI", "GamePool" },
+                "UnityIAPManeger", "MgrUIText", "MgrMainUI", "GamePool", "EventSystem" },
             ["Fight"] = new string[0],
         };
 
-        static readonly Dictionary<string, Action> setup = new Dictionary<string, Action>();
+        static readonly Dictionary<string, Action> setup = new Dictionary<string, Action>
+        {
+            ["MainUI"] = SetupMainUI,
+        };
+
+        static T Root<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
         static Type Resolve(string name) => typeof(Scenes).Assembly.GetType(name);
 

@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<AsyncOperation> pending = new List<AsyncOperation>();
         Action<AsyncOperation> completedHandlers;
         internal Action work;
+        int queuedFrame;
         public bool isDone { get; private set; }
         public float progress => isDone ? 1f : 0f;
         public bool allowSceneActivation { get; set; } = true;
@@ -26,18 +27,19 @@ namespace UnityEngine
             remove { completedHandlers -= value; }
         }
 
-        /// <summary>Queues the operation: it does its work and completes at the start of the next frame.</summary>
+        /// <summary>Queues the operation: it does its work and completes in the next frame, after Update.</summary>
         internal AsyncOperation Queue(Action work)
         {
             this.work = work;
+            queuedFrame = Time.frameCount;
             pending.Add(this);
             return this;
         }
 
         internal static void Tick()
         {
-            var due = pending.ToArray();
-            pending.Clear();
+            var due = pending.FindAll(op => op.queuedFrame < Time.frameCount);
+            pending.RemoveAll(due.Contains);
             foreach (var op in due)
             {
                 try { op.work?.Invoke(); } catch (Exception e) { Engine.Report(e); }

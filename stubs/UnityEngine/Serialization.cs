@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
+#pragma warning disable SYSLIB0050 // FieldAttributes.NotSerialized is how [NonSerialized] reads
 
 namespace UnityEngine
 {
@@ -86,7 +87,7 @@ namespace UnityEngine
             return go.transform;
         }
 
-        static Component ChildWith(Component owner, string name, Type t, List<Type> path)
+        internal static Component ChildWith(Component owner, string name, Type t, List<Type> path)
         {
             var go = new GameObject(name, true) { isAsset = owner.gameObject.isAsset };
             go.transform.SetParent(owner.transform, false);
@@ -130,6 +131,14 @@ namespace UnityEngine
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
                 => Fields(objectType).Where(f => !typeof(Object).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+            // Unity's serializer makes an object without calling a constructor when the class has no parameterless one.
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                var c = base.CreateObjectContract(objectType);
+                if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    c.DefaultCreator = () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(objectType);
+                return c;
+            }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 var p = base.CreateProperty(member, memberSerialization);
