@@ -20,9 +20,7 @@ public class RefLanguageList : BaseRefDataSingleton<RefLanguageList, LanguageDat
         string str = "";
         for (int i = 0; i < refList.Count; i++) {
             if (refList[i].ItemId == _Id) {
-                // "Chinese2" is caught by this first test, so the Traditional branch below is
-                // never reached.
-                if (GameSettings.SystemLanguage == "Chinese" || GameSettings.SystemLanguage == "Chinese2")
+                if (GameSettings.SystemLanguage == "Chinese")
                 {
                     str = refList[i].Name;
                 }

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 namespace Player
 {
@@ -17,10 +16,12 @@ namespace Player
         /// <summary>SingletonManager.EnableIdleMode of the boot scene (the start's --idle).</summary>
         public static bool IdleMode;
 
+        /// <summary>Each root: its component types joined by '+' (the object is named after the first).</summary>
         static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]>
         {
-            ["MainUI"] = new[] { "SingletonManager", "LoadingCanvas", "MgrMusic", "TimerDriver", "AdsManager", "EventReportManager",
-                "UnityIAPManeger", "MgrUIText", "MgrMainUI", "GamePool", "EventSystem" },
+            // The services that the fight uses too sit on SingletonManager's object, which it keeps across scenes.
+            ["MainUI"] = new[] { "SingletonManager+AdsManager+EventReportManager+UnityIAPManeger+GamePool+MgrUIText", "LoadingCanvas",
+                "MgrMusic", "TimerDriver", "MgrMainUI", "EventSystem" },
             ["Fight"] = new string[0],
         };
 
@@ -31,7 +32,8 @@ namespace Player
 
         static T Root<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();
 
-        static Type Resolve(string name) => typeof(Scenes).Assembly.GetType(name);
+        /// <summary>A component type by its class name (as a scene file names its scripts).</summary>
+        static Type Resolve(string name) => typeof(Scenes).Assembly.GetTypes().FirstOrDefault(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
 
         /// <summary>Builds the scene's objects (SceneManager calls this inside its load).</summary>
         public static void Build(string scene)

@@ -76,7 +76,14 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type type) => Engine.FindObjects(type, false).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindObjects(typeof(T), false).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfType(Type type) => Engine.FindObjects(type, false).ToArray();
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            // As Unity does, the array is made of the asked type, so `as T[]` works on it.
+            var found = Engine.FindObjects(type, false).ToArray();
+            var array = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, array, found.Length);
+            return array;
+        }
         public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Engine.FindObjects(typeof(T), includeInactive).Cast<T>().ToArray();
     }
 }

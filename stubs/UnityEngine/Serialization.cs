@@ -40,12 +40,12 @@ namespace UnityEngine
         }
 
         // ---- filling as Unity's deserializer leaves a scene object or a blank prefab ----------------
-        internal static void Fill(object target) => Fill(target, new List<Type>());
+        internal static void Fill(object target) => Fill(target, target as Component, new List<Type>());
 
-        static void Fill(object target, List<Type> path)
+        /// <summary>owner: the component whose object holds the target (a nested [Serializable] value fills into it too).</summary>
+        static void Fill(object target, Component owner, List<Type> path)
         {
             path = new List<Type>(path) { target.GetType() };
-            var owner = target as Component;
             foreach (var f in Fields(target.GetType()))
             {
                 Type t = f.FieldType;
@@ -65,7 +65,7 @@ namespace UnityEngine
                 else if (!path.Contains(t) && t.GetConstructor(Type.EmptyTypes) != null)
                 {
                     value = Activator.CreateInstance(t);
-                    Fill(value, path);
+                    Fill(value, owner, path);
                 }
                 if (value != null) f.SetValue(target, value);
             }
@@ -92,7 +92,7 @@ namespace UnityEngine
             var go = new GameObject(name, true) { isAsset = owner.gameObject.isAsset };
             go.transform.SetParent(owner.transform, false);
             Component c = go.AddComponent(t);
-            if (!(c is Transform)) Fill(c, path);
+            if (!(c is Transform)) Fill(c, c, path);
             go.placeholder = true;
             return c;
         }
