@@ -13,9 +13,16 @@ public class FightUIMgr : MonoBehaviour
     public Panel_Revive revive;
     public Panel_Result result;
 
+    [Space]
+    public WndNewConfirmationMono wndNewConfirmationMono;
+    public WndHintMono wndNewHintMono;
+
     private void Awake()
     {
         instance = this;
+        // The dialogs that the fight opens are bound to this scene's copies, as MgrMainUI binds the lobby's.
+        BaseWndSingleton<WndNewConfirmation, WndNewConfirmationMono>.Instance.OnInit(wndNewConfirmationMono);
+        BaseWndSingleton<WndHint, WndHintMono>.Instance.OnInit(wndNewHintMono);
         // The panels open themselves when needed; Panel_Result.Open does nothing while it is shown.
         toutorial.gameObject.SetActive(false);
         countDown.gameObject.SetActive(false);

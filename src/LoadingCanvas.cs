@@ -132,7 +132,7 @@ public class LoadingCanvas : MonoBehaviour
 
             // Time is added after each frame wait, so a reward ad that is ready at once skips the
             // loop without waiting.
-            timeout += Time.deltaTime;
+            timeout += Time.unscaledDeltaTime;
             if (timeout >= sec)
             {
                 break;

@@ -53,6 +53,7 @@ public class MgrMainUI : MonoBehaviour
     public WndRankRewardMono wndRankRewardMono;
     public WndUpgradeResultMono wndUpgradeResultMono;
     public WndOfflineRewardMono wndOfflineRewardMono;
+    public WndOfflineRewardMono wndOnlineRewardMono;
     public WndDailyGiftMono wndDailyGiftMono;
     public WndAdConfirmationMono wndAdConfirmationMono;
     public WndUnLockPromptMono wndUnLockPromptMono;
@@ -148,6 +149,7 @@ public class MgrMainUI : MonoBehaviour
         BaseWndSingleton<WndUpgradeResult, WndUpgradeResultMono>.Instance.OnInit(wndUpgradeResultMono);
 
         BaseWndSingleton<WndOfflineReward, WndOfflineRewardMono>.Instance.OnInit(wndOfflineRewardMono);
+        BaseWndSingleton<WndOnlineReward, WndOfflineRewardMono>.Instance.OnInit(wndOnlineRewardMono);
         BaseWndSingleton<WndDailyGift, WndDailyGiftMono>.Instance.OnInit(wndDailyGiftMono);
 
         BaseWndSingleton<WndAdBuffConfirmation, WndAdConfirmationMono>.Instance.OnInit(wndAdConfirmationMono);
@@ -158,6 +160,7 @@ public class MgrMainUI : MonoBehaviour
         BaseWndSingleton<WndRanking, WndRankingMono>.Instance.OnInit(WndRankingMono);
         BaseWndSingleton<WndGameChest, WndGameChestMono>.Instance.OnInit(WndGameChestMono);
         BaseWndSingleton<WndEquip, WndEquipMono>.Instance.OnInit(WndEquipMono);
+        idle.OnInit();
     }
     /// <summary>
     /// Several windows bound in OnInit are not released here, so their singletons keep references

@@ -81,6 +81,8 @@ public class MgrTask : Singleton<MgrTask>
 
         public bool Contains(TaskType _type, string _condition)
         {
+            // Data is not saved, so a task loaded from the save gets its config here.
+            if (this.IsNull()) this.LoadData();
             if (this.IsNull())
                 return false;
             // Matches only when both the kind and the exact condition string agree, so a task with

@@ -50,7 +50,7 @@ public class WndIdleTutorial : BaseWndSingleton<WndIdleTutorial, WndIdleTutorial
             else if (Mission.Data.Action == IdleTutorialMissionData.ActionConditionType.Fight.ToString()
                      || Mission.Data.Action == IdleTutorialMissionData.ActionConditionType.Rank.ToString())
             {
-                ScrollPanel.instance.SendBtnClick("main");
+                ScrollPanel.instance.SendBtnClick("battle");
             }
             else if (Mission.Data.Action == IdleTutorialMissionData.ActionConditionType.Power.ToString())
             {

@@ -116,6 +116,7 @@ public class WndNewMain : BaseWndSingleton<WndNewMain, WndNewMainMono>
         SetRankInfo();
 		this.SetGameChest();
 		this.SetGameChestTip();
+        this.RefreshPlayerScore(PlayerBagExt.GetScore(BasePrefData<PlayerRole>.Instance.GetPlayerAttr()));
 	}
 
     /// <summary>
@@ -132,7 +133,6 @@ public class WndNewMain : BaseWndSingleton<WndNewMain, WndNewMainMono>
         SetPlayerInfo();
         RefreshLocalText();
         this.SetModel();
-        this.RefreshPlayerScore(PlayerBagExt.GetScore(BasePrefData<PlayerRole>.Instance.GetPlayerAttr()));
         mono.goRankingAni.SetActive(false);
         this.rankTweener?.Play();
     }

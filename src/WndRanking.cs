@@ -88,7 +88,7 @@ public class WndRanking : BaseWndSingleton<WndRanking, WndRankingMono>
         // that the saved ranking index is used, and from 9999 up a fixed text is shown.
         if (currentRank < 10)
         {
-            mono.txtSelf1.SetTxt(currentRank + 1);
+            mono.txtSelf1.SetTxt((currentRank + 1).ToString());
         }
         else
         {

@@ -25,6 +25,8 @@ namespace Player
                 catch (Exception e) { Console.Error.WriteLine("error: " + e.Message); }
             }
             Host.Quit();
+            // The player ends the process at quit, whatever threads the game still runs.
+            Environment.Exit(0);
             return 0;
         }
 

@@ -9,6 +9,12 @@ namespace Player
         static void SetupMainUI()
         {
             Root<SingletonManager>().EnableIdleMode = IdleMode;
+            // The sounds of the Addressables label "Audio" that MgrMusic loads (blank clips: nothing is heard).
+            UnityEngine.AddressableAssets.Addressables.Labels["Audio"] = new System.Collections.Generic.List<string> { "BGM_Fight", "BGM_Main",
+                "Clip_AddStar", "Clip_Attack", "Clip_BeCatch", "Clip_CanonFire", "Clip_Click", "Clip_CombatClick", "Clip_CountDown",
+                "Clip_DrawBridge", "Clip_GameLose", "Clip_GameWin", "Clip_GetItemInChest", "Clip_HeadButt", "Clip_JumpKick",
+                "Clip_JumpKickOnHit", "Clip_LevelUp", "Clip_LoseStar", "Clip_NewName", "Clip_PunchOnHit", "Clip_Reward", "Clip_Running",
+                "Clip_ScrollOnEnd", "Clip_Swimming", "Clip_Throw", "Clip_WeaponAttack" };
             MgrMainUI ui = Root<MgrMainUI>();
             BaseMono[] pages = { ui.wndAdShopMono, ui.wndRoleMono, ui.wndNewMainMono, ui.wndTrainMono, ui.WndEquipMono };
             string[] keys = { "Shop", "Role", "Battle", "Train", "Equip" };

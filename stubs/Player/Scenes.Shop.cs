@@ -1,4 +1,4 @@
-// The host's scene table, MainUI: the shop tab's inspector values.
+// The host's scene table, MainUI: the shop tab's and the reward windows' inspector values.
 using UnityEngine;
 
 namespace Player
@@ -7,9 +7,56 @@ namespace Player
     {
         static partial void SetupShop(MgrMainUI ui)
         {
-            // The goods views that the daily shops copy.
-            Engine.AddPlaceholderChild<WndItemDailyGoods>(ui.wndAdShopMono.dailyShopEquip.tranGrid, "WndItemDailyGoods");
-            Engine.AddPlaceholderChild<WndItemDailyGoods>(ui.wndAdShopMono.dailyShopSkin.tranGrid, "WndItemDailyGoods");
+            // The shop's sections under its scroll content: WndAdShop.OnInit shows the first five and
+            // hides the rest and every "_IAP" one.
+            WndAdShopMono s = ui.wndAdShopMono;
+            Group(s.transContent, "Gift", s.txtTitleGift, s.adsDiamond);
+            Group(s.transContent, "Gift2", s.txtTitleGift2, s.adsSkinCoin);
+            Group(s.transContent, "GameChest", s.txtTitleGameChest, s.txtGameChestAd, s.gameChestAd, s.gameChestTipAd, s.txtGameChestDiamond, s.gameChestDiamond, s.gameChestTipDiamond);
+            Group(s.transContent, "Gold", s.txtTitleGold, s.diamond2Gold1, s.diamond2Gold2);
+            Group(s.transContent, "DailyShop", s.dailyShopEquip, s.dailyShopSkin);
+            Group(s.transContent, "Chest", s.goRootChest, s.txtTitleChest, s.goChest, s.adsChestFree, s.adsChestNormal, s.adsChestEpic);
+            Group(s.transContent, "Pack_IAP", s.rootIAPPack, s.txtTitleIAPPack, s.packNewbee, s.packCurrency, s.packChest, s.packRole);
+            Group(s.transContent, "Subscription_IAP", s.rootIAPSubscription, s.txtTitleIAPSubscription, s.subscription, s.MonthCard1, s.MonthCard2);
+            Group(s.transContent, "Chest_IAP", s.txtTitleIAPChest, s.IAPChest1, s.IAPChest2, s.IAPChest3, s.IAPChest4);
+            Group(s.transContent, "Diamond_IAP", s.txtTitleIAPDiamond, s.purchaseItem1, s.purchaseItem2, s.purchaseItem3, s.purchaseItem4, s.purchaseItem5, s.purchaseItem6);
+            Group(s.transContent, "Gold_IAP", s.txtTitleIAPGold, s.diamond2Gold3, s.diamond2Gold4, s.diamond2Gold5);
+
+            // The daily shops' kinds and the goods views that they copy.
+            s.dailyShopEquip.type = DailyShopGoods.ShopType.Equip;
+            s.dailyShopSkin.type = DailyShopGoods.ShopType.Skin;
+            Engine.AddPlaceholderChild<WndItemDailyGoods>(s.dailyShopEquip.tranGrid, "WndItemDailyGoods");
+            Engine.AddPlaceholderChild<WndItemDailyGoods>(s.dailyShopSkin.tranGrid, "WndItemDailyGoods");
+
+            // The reward window's slots (a chest's drops, doubled) and the opening effects that it
+            // picks by chest quality.
+            WndChestRewardMono r = ui.wndChestRewardMono;
+            r.wndItems = Children<WndItemRewardMono>(r.goRewardItems.transform, "item1", "item2", "item3", "item4", "item5", "item6", "item7", "item8", "item9");
+            r.wndRewards = Children<WndItemRewardMono>(r.gopackRewards.transform, "reward1", "reward2", "reward3");
+            r.fxOpenChest = Array(new[] { 1, 2, 3, 4, 5 }, q => (GameObject)Resources.Blank(typeof(GameObject), "OpenChest_" + q));
+
+            // The seven days of the sign-in window.
+            Children<WndItemDailyBonus>(ui.wndDailyBonusMono.goGrid.transform, "day1", "day2", "day3", "day4", "day5", "day6", "day7");
+
+            // The offline and online reward windows: the claim label sits in its button, the income line in its own row.
+            foreach (WndOfflineRewardMono w in new[] { ui.wndOfflineRewardMono, ui.wndOnlineRewardMono })
+            {
+                w.txtRecv.transform.SetParent(w.btnRecv.transform, false);
+                Group(w.transform, "goIncome", w.txtIncome);
+            }
+
+            // Pop-up windows start closed.
+            foreach (BaseMono wnd in new BaseMono[] { ui.wndChestRewardMono, ui.WndGameChestMono, ui.wndCurrencyExchangeMono, ui.wndDailyBonusMono,
+                ui.wndOfflineRewardMono, ui.wndOnlineRewardMono, ui.wndDailyGiftMono, ui.wndUnLockPromptMono, ui.wndMonthCardRewardMono, ui.wndReturnGameMono, ui.wndWaittingMono })
+                wnd.gameObject.SetActive(false);
+        }
+
+        /// <summary>A section object under parent holding the given objects, as the scene file nests them.</summary>
+        static void Group(Transform parent, string name, params Object[] parts)
+        {
+            Transform group = Engine.AddPlaceholderChild<RectTransform>(parent, name);
+            foreach (Object o in parts)
+                (o is GameObject go ? go.transform : ((Component)o).transform).SetParent(group, false);
         }
     }
 }

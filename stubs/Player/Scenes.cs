@@ -22,12 +22,21 @@ namespace Player
             // The services that the fight uses too sit on SingletonManager's object, which it keeps across scenes.
             ["MainUI"] = new[] { "SingletonManager+AdsManager+EventReportManager+UnityIAPManeger+GamePool+MgrUIText", "LoadingCanvas",
                 "MgrMusic", "TimerDriver", "MgrMainUI", "EventSystem" },
-            ["Fight"] = new string[0],
+            ["Fight"] = new[] { "FightUIMgr+Canvas", "HpUIRoot", "JoystickManager", "GameCamera+Camera" },
+            // The maps (Scenes.Fight.cs): the mode manager with the map's config, the fighters' list and the path graph.
+            ["T14"] = Map("Config_Bridge"), ["Guide"] = Map("Config_Guide"), ["WponGuide"] = Map("Config_Guide"),
+            ["L_Bridge"] = Map("Config_Bridge"), ["L_Cannon"] = Map("Config_Cannon"), ["L_Fan"] = Map("Config_Fan"),
+            ["GYM_n"] = new[] { "IdleManager", "FitnessManager", "FitnessCamera+Camera" },
         };
+
+        static string[] Map(string config) => new[] { "GameModeManager+" + config, "PlayerManager", "AstarPath" };
 
         static readonly Dictionary<string, Action> setup = new Dictionary<string, Action>
         {
-            ["MainUI"] = SetupMainUI,
+            ["MainUI"] = () => { SetupMainUI(); SetupMatchScreen(); },
+            ["Fight"] = SetupFight,
+            ["T14"] = SetupMap, ["Guide"] = SetupMap, ["WponGuide"] = SetupMap, ["L_Bridge"] = SetupMap, ["L_Cannon"] = SetupMap, ["L_Fan"] = SetupMap,
+            ["GYM_n"] = SetupGym,
         };
 
         static T Root<T>() where T : Component => UnityEngine.Object.FindObjectOfType<T>();

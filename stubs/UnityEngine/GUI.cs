@@ -1,5 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI and cursor (engine not available here): nothing is drawn or
-// shown; styles, the copy buffer and the cursor state keep what is set.
+// shown; styles, the copy buffer and the cursor state keep what is set, and the labels of the last OnGUI pass are kept.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class GUIStyleState
@@ -17,7 +19,10 @@ namespace UnityEngine
 
     public static class GUILayout
     {
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
+        /// <summary>The labels laid out in the last frame's OnGUI pass, in order (the engine clears it before the pass).</summary>
+        public static readonly List<string> Labels = new List<string>();
+
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => Labels.Add(text);
     }
 
     public static class GUIUtility

@@ -1,0 +1,168 @@
+// The host's scene table, the fight: the match screen of the boot scene's LoadingCanvas, the Fight scene
+// (build index 1) with its UI, and the map scenes that SingletonManager adds to it, with their fighters.
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.AddressableAssets;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using TMPro;
+
+namespace Player
+{
+    public static partial class Scenes
+    {
+        /// <summary>The maps under the Addressables label "Scene" (their names as the RankToUnLock table and the Dynamic atlas give them).</summary>
+        public static readonly string[] ScoreMaps = { "L_Bridge", "L_Cannon", "L_Fan" };
+
+        static void Under(Component parent, params Component[] children)
+        {
+            foreach (Component c in children) c.transform.SetParent(parent.transform, false);
+        }
+
+        /// <summary>The match screen's layout (Close hides Panel; the map wall wakes when goMatch first shows), the map thumbnails and the maps' label.</summary>
+        static void SetupMatchScreen()
+        {
+            // This scene's own canvas (the one kept from the first load is found first).
+            LoadingCanvas lc = System.Array.Find(Object.FindObjectsOfType<LoadingCanvas>(), c => c.gameObject.scene == SceneManager.GetActiveScene());
+            Under(lc.Panel.transform, lc.goWait.transform, lc.txtGameTip.transform, lc.goMatch.transform);
+            Under(lc.goMatch.transform, lc.Waterfall, lc.goMatchStatus.transform, lc.text, lc.txtPlayer, lc.txtCount);
+            lc.goMatch.SetActive(false);
+            lc.Guide.gameObject.SetActive(false);
+            Engine.AddPlaceholderChild<WaterfallItem>(lc.Waterfall.scrollView.content, "WaterfallItem");
+            lc.Waterfall.scrollView.itemTemplate = lc.Waterfall.scrollView.content.GetChild(0).gameObject;
+            Addressables.Labels["Scene"] = new List<string>(ScoreMaps);
+            foreach (string map in ScoreMaps) SpriteLoader.Load("Dynamic", map);
+        }
+
+        /// <summary>The Fight scene: the panels' inner layout, the lists the code indexes, the camera's tag.</summary>
+        static void SetupFight()
+        {
+            FightUIMgr ui = Root<FightUIMgr>();
+            Panel_Console console = ui.console;
+            console.scoreItems = Children<ScoreItem>(console.goScored.transform, "Score1", "Score2", "Score3", "Score4", "Score5", "Score6", "Score7", "Score8");
+            Under(console.goScored.transform, console.txtCountdown);
+            Under(console.goBreak.transform, console.imgBreak, console.btnBreak.transform, console.maskBreak.transform, console.txtBreak);
+
+            Panel_Toutorial tutorial = ui.toutorial;
+            tutorial.goSteps = Array(Children<Transform>(tutorial.transform, "StepMove", "StepAttack", "StepJumpKick", "StepThrow"), t => t.gameObject);
+            Under(tutorial.goTip.transform, tutorial.txtName, tutorial.txtStep);
+            Under(tutorial.btnSkip.transform, tutorial.txtSkip);
+
+            ui.countDown.imgTime = Children<Image>(ui.countDown.transform, "Time1", "Time2", "Time3");
+            foreach (Image img in ui.countDown.imgTime) img.gameObject.SetActive(false);
+
+            Panel_Revive revive = ui.revive;
+            Engine.AddPlaceholderChild<Image>(revive.btnRevive.transform, "imgAd");
+            Under(revive.btnRevive.transform, revive.txtRevive);
+            Under(revive.btnCancel.transform, revive.txtCancel);
+
+            Panel_Result result = ui.result;
+            Under(result.goResult.transform, result.txtTitle, result.btnClose.transform, result.btnAdsClose.transform, result.txtResult, result.imgRank,
+                result.tranStars, result.txtRank, result.txtReward, result.tranRewards, result.goRanking.transform);
+            Under(result.goSimple.transform, result.txtSimpleResult);
+            Under(result.btnClose.transform, result.txtClose);
+            Under(result.btnAdsClose.transform, result.txtAdsClose);
+            Under(result.goRanking.transform, result.txtRanking1, result.txtRanking2, result.imgRanking);
+            foreach (Transform star in Children<Transform>(result.tranStars, "Star1", "Star2", "Star3", "Star4", "Star5"))
+                Engine.AddPlaceholderChild<Image>(star, "On");
+            Engine.AddPlaceholderChild<WndItemRewardMono>(result.tranRewards, "WndItemRewardMono");
+
+            ui.wndNewConfirmationMono.gameObject.SetActive(false);
+            ui.wndNewHintMono.gameObject.SetActive(false);
+            Root<GameCamera>().tag = "MainCamera";
+        }
+
+        /// <summary>A map: the config's values the code reads, and its fighters (8 on a score map, the player alone on a tutorial map).</summary>
+        static void SetupMap()
+        {
+            SceneConfigBase config = Root<SceneConfigBase>();
+            switch (config)
+            {
+                case Config_Guide guide:
+                    guide.tarArea.SetActive(false);
+                    break;
+                case Config_Bridge bridge:
+                    bridge.SafeAreaCenter_Ground = Children<Transform>(bridge.Ground, "SafeCenter1", "SafeCenter2");
+                    bridge.SafeAreaCenter_Bridge = Children<Transform>(bridge.Drawbridge, "SafeCenter");
+                    break;
+                case Config_Cannon cannon:
+                    cannon.GameTime = 150;
+                    cannon.PointCount = 4;
+                    cannon.GetPathPoints();
+                    break;
+                case Config_Fan fan:
+                    fan.FanInterval = 15;
+                    fan.DropTime = 30;
+                    for (int i = 0; i < 5; i++)
+                    {
+                        Transform ground = Engine.AddPlaceholderChild<Transform>(fan.transform, "Ground" + (i + 1));
+                        fan.Grounds.Add(new FanGround
+                        {
+                            Ground = ground, Fan = Engine.AddPlaceholderChild<Fan>(ground, "Fan"),
+                            ClimbPoints = new List<ClimbPointConfig> { Engine.AddPlaceholderChild<ClimbPointConfig>(ground, "ClimbPoints") },
+                            ThrowPoints = new List<ThrowPointConfig> { Engine.AddPlaceholderChild<ThrowPointConfig>(ground, "ThrowPoints") },
+                            SafePoints = new List<Transform>(Children<Transform>(ground, "SafePoint")),
+                        });
+                        fan.Grounds[i].Fan.Wind.SetActive(false);
+                    }
+                    break;
+            }
+
+            List<RoleData> roles = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.refList;
+            int count = config is Config_Guide ? 1 : 8;
+            List<PlayerCtrl> fighters = Root<PlayerManager>().PlayerList;
+            for (int i = 0; i < count; i++)
+            {
+                GameObject go = Object.Instantiate(FighterPrefab(roles[i % roles.Count].Model));
+                go.transform.position = Quaternion.Euler(0, 360f * i / count, 0) * new Vector3(0, 1, -6);
+                fighters.Add(go.GetComponent<PlayerCtrl>());
+            }
+            fighters[0].IsRole = true;
+        }
+
+        static readonly int[] boneParents = { -1, 0, 1, 1, 3, 1, 5, 0, 7, 0, 9, 8, 10, 4, 6 };
+
+        /// <summary>
+        /// A role's model prefab as its file holds it (built once into the blank asset): PlayerCtrl and the behaviour tree on
+        /// the top object, a ragdoll bone per JointName (ConfigurableJoint, Rigidbody, collider) nested as a skeleton, the
+        /// pathing agent on Root, the hand, feet and head contacts, the centre-of-mass and mouth markers.
+        /// </summary>
+        static GameObject FighterPrefab(string model)
+        {
+            GameObject prefab = Resources.Load<GameObject>(model);
+            if (prefab.GetComponents<PlayerCtrl>().Length > 0) return prefab;
+            prefab.placeholder = false;
+            PlayerCtrl ctrl = prefab.AddComponent<PlayerCtrl>();
+            prefab.AddComponent<BehaviorDesigner.Runtime.BehaviorTree>();
+            JointsComponent joints = ctrl.JointComp = new JointsComponent();
+            ctrl.BalanceComp = new BalanceComponent();
+            ctrl.PointerComp = new PointerComponent { KickP = new KickPointer() };
+            ctrl.Renderers = new Renderer[0];
+            var bones = new JointEntity[boneParents.Length];
+            for (int i = 0; i < bones.Length; i++)
+            {
+                Transform bone = Part(i == 0 ? prefab.transform : bones[boneParents[i]].trans, ((JointName)i).ToString());
+                bones[i] = new JointEntity { trans = bone, Joint = bone.gameObject.AddComponent<ConfigurableJoint>(), Rigid = bone.gameObject.AddComponent<Rigidbody>(), Col = bone.gameObject.AddComponent<MeshCollider>() };
+                typeof(JointsComponent).GetField(((JointName)i).ToString()).SetValue(joints, bones[i]);
+            }
+            ctrl.AIPath = joints.Root.trans.gameObject.AddComponent<AIPathComponent>();
+            joints.Hand_R_Contact = joints.Hand_R.trans.gameObject.AddComponent<PlayerHand>();
+            joints.Hand_L_Contact = joints.Hand_L.trans.gameObject.AddComponent<PlayerHand>();
+            joints.Hand_L_Contact.Left = true;
+            joints.FeetContact = joints.Foot_R.trans.gameObject.AddComponent<PlayerFeet>();
+            joints.Hand_R_Contact.Ctrl = joints.Hand_L_Contact.Ctrl = joints.FeetContact.Ctrl = joints.Head.trans.gameObject.AddComponent<PlayerHead>().Ctrl = ctrl;
+            joints.COMP = Part(prefab.transform, "COMP");
+            joints.MouthTrans = Part(joints.Head.trans, "Mouth");
+            ctrl.PointerComp.KickP.Bow = Part(prefab.transform, "Bow").gameObject;
+            ctrl.PointerComp.KickP.Bow.SetActive(false);
+            return prefab;
+
+            Transform Part(Transform parent, string name)
+            {
+                var go = new GameObject(name) { isAsset = true };
+                go.transform.SetParent(parent, false);
+                return go.transform;
+            }
+        }
+    }
+}
