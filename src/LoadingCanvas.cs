@@ -131,7 +131,7 @@ public class LoadingCanvas : MonoBehaviour
             yield return new WaitForEndOfFrame();
 
             // Time is added after each frame wait, so a reward ad that is ready at once skips the
-            // loop without waiting.
+            // loop without waiting. Unscaled, as the revive and the result wait here with the game paused.
             timeout += Time.unscaledDeltaTime;
             if (timeout >= sec)
             {

@@ -43,14 +43,23 @@ namespace Player
 
         static IEnumerable<GameObject> Roots() => Engine.AllObjects().Where(g => g.transform.parent == null);
 
-        /// <summary>The object at PATH (names from a root joined by '/'), active or not; null if none.</summary>
-        public static GameObject Find(string path)
+        /// <summary>
+        /// The object at PATH (names from a root joined by '/'), active or not; null if none. A name may end in
+        /// [N] to take the N-th (from 0) of the objects of that name under the same parent (list items share names).
+        /// </summary>
+        public static GameObject Find(string path) => Find(Roots().Select(r => r.transform), path.Trim('/').Split('/'), 0)?.gameObject;
+
+        static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
         {
-            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
-            foreach (var root in Roots().Where(r => r.name == parts[0]))
+            string name = parts[i];
+            int index = -1, open = name.LastIndexOf('[');
+            if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out index)) name = name.Substring(0, open);
+            var named = level.Where(t => t.name == name).ToList();
+            // Without [N] every object of the name is tried in turn, as two roots may share a name.
+            foreach (Transform t in index < 0 ? named : named.Skip(index).Take(1))
             {
-                Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
+                Transform found = i == parts.Length - 1 ? t : Find(t.Cast<Transform>(), parts, i + 1);
+                if (found != null) return found;
             }
             return null;
         }

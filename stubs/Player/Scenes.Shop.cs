@@ -22,6 +22,14 @@ namespace Player
             Group(s.transContent, "Diamond_IAP", s.txtTitleIAPDiamond, s.purchaseItem1, s.purchaseItem2, s.purchaseItem3, s.purchaseItem4, s.purchaseItem5, s.purchaseItem6);
             Group(s.transContent, "Gold_IAP", s.txtTitleIAPGold, s.diamond2Gold3, s.diamond2Gold4, s.diamond2Gold5);
 
+            // The gifts given by ad alone have no paid button (so their ad button stays at the daily cap).
+            WndDailyGiftMono d = ui.wndDailyGiftMono;
+            foreach (WndItemAdsGift g in new[] { s.adsDiamond, s.adsSkinCoin, s.gameChestAd, d.adsDiamond, d.adsRole, d.adsExp })
+            {
+                Object.Destroy(g.goBtnOpen);
+                g.goBtnOpen = null;
+            }
+
             // The daily shops' kinds and the goods views that they copy.
             s.dailyShopEquip.type = DailyShopGoods.ShopType.Equip;
             s.dailyShopSkin.type = DailyShopGoods.ShopType.Skin;

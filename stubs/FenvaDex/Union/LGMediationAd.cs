@@ -1,7 +1,8 @@
 // Stand-in for the LightGame SDK's mediation reward-video ads (FenvaDex.Union). No ad network here: a load
 // fails through Mediation_RewardVideoAd_OnError, unless a test set LightGameSDK.TestAdsAvailable; then it
 // delivers an ad (OnRewardVideoAdLoad, then OnRewardVideoAdCached) whose showRewardVideoAd() raises show,
-// reward-verify (rewarded), video-complete and closed, in that order. Callbacks are raised synchronously.
+// reward-verify (rewarded), video-complete and closed, in that order, once the video has played (the next
+// frame). The load's callbacks are raised at once.
 using System;
 
 namespace FenvaDex.Union
@@ -53,10 +54,13 @@ namespace FenvaDex.Union
 
         public void showRewardVideoAd()
         {
-            MediationRewardAd_OnRewardedAdShow_Interaction?.Invoke();
-            MediationRewardAd_OnRewardVerify_Interaction?.Invoke(true, Request.rewardAmount, Request.rewardName);
-            Android_MediationRewardAd_OnVideoComplete_Interaction?.Invoke();
-            MediationRewardAd_OnRewardedAdClosed_Interaction?.Invoke();
+            new UnityEngine.AsyncOperation().Queue(() =>
+            {
+                MediationRewardAd_OnRewardedAdShow_Interaction?.Invoke();
+                MediationRewardAd_OnRewardVerify_Interaction?.Invoke(true, Request.rewardAmount, Request.rewardName);
+                Android_MediationRewardAd_OnVideoComplete_Interaction?.Invoke();
+                MediationRewardAd_OnRewardedAdClosed_Interaction?.Invoke();
+            });
         }
     }
 }
