@@ -173,10 +173,9 @@ public class FitnessManager : MonoBehaviour
         }
         else
         {
-            // A pooled visitor is reused but Saunter is not called on it, so it only joins the
-            // wait pool.
             FitnessPlayer player = _backupList[order.ModelName].Dequeue();
             AddWaitPlayer(order.ModelName, player);
+            player.Saunter(arrs, 3);
 
         }
 

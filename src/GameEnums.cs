@@ -6,8 +6,9 @@ public enum ItemType
 {
     Weapon = 0,
     Helmet = 1,
-    Item = 2,
-    Chest = 3,
+    // Types 0 to 5 are equipment (DailyShopGoods' equipment pool), so the others come after them.
+    Item = 6,
+    Chest = 7,
 }
 
 /// <summary>

@@ -19,6 +19,9 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
     {
         base.OnInit(_wnd);
 
+        mono.btnReturn.SetClickEvent(OnClose);
+        mono.btnOpen.SetClickEvent(OpenOnClick);
+
         modelRenderer = UIModelRenderer.Create(mono.fxRenderer, 1638, 2458);
         modelRenderer.EnableCulling = false;
 
@@ -29,8 +32,6 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
     {
         base.OnOpen();
 
-        mono.btnReturn.SetClickEvent(OnClose);
-        mono.btnOpen.SetClickEvent(OpenOnClick);
         mono.TxtTitle.SetTxt(BaseRefDataSingleton<RefLanguageList, LanguageData>.Instance.Get(2085));
         mono.txtOpen.SetTxt(BaseRefDataSingleton<RefLanguageList, LanguageData>.Instance.Get(2018));
         mono.txtReturn.SetTxt(BaseRefDataSingleton<RefLanguageList, LanguageData>.Instance.Get(1107));
@@ -634,7 +635,7 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
         OnOpen();
         MgrTask.Record(MgrTask.TaskType.OpenGameChest);
 
-        // These click handlers replace the ones bound in OnOpen until the next open.
+        // These click handlers replace the ones bound in OnInit until GameChestOnClose restores them.
         mono.btnReturn.SetClickEvent(GameChestOnClose);
         mono.btnOpen.SetClickEvent(DoubleOnClick);
         var data = BaseRefDataSingleton<RefItemList, ItemData>.Instance.Get(chestId);
@@ -752,6 +753,8 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
         {
             CommonFunction.AddNewReward(drops[i]);
         }
+        mono.btnReturn.SetClickEvent(OnClose);
+        mono.btnOpen.SetClickEvent(OpenOnClick);
         OnClose();
     }
 

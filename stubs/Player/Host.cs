@@ -64,12 +64,23 @@ namespace Player
             return null;
         }
 
+        /// <summary>The object at PATH for a tap: where several siblings share a name, the one that shows.</summary>
         static GameObject Active(string path)
         {
-            GameObject go = Find(path);
+            GameObject go = Shown(Roots(), path.Trim('/').Split('/'), 0) ?? Find(path);
             if (go == null) throw new ArgumentException("no object at " + path);
             if (!go.activeInHierarchy) throw new ArgumentException("not active: " + path);
             return go;
+        }
+
+        static GameObject Shown(IEnumerable<GameObject> level, string[] names, int i)
+        {
+            foreach (GameObject go in level.Where(g => g.name == names[i] && g.activeInHierarchy))
+            {
+                GameObject found = i == names.Length - 1 ? go : Shown(go.transform.Cast<Transform>().Select(t => t.gameObject), names, i + 1);
+                if (found != null) return found;
+            }
+            return null;
         }
 
         static PointerEventData Pointer(GameObject go)

@@ -43,13 +43,21 @@ namespace Player
             r.wndRewards = Children<WndItemRewardMono>(r.gopackRewards.transform, "reward1", "reward2", "reward3");
             r.fxOpenChest = Array(new[] { 1, 2, 3, 4, 5 }, q => (GameObject)Resources.Blank(typeof(GameObject), "OpenChest_" + q));
 
+            // A lobby chest slot's states sit in its chest, each with its texts (an empty slot hides them all).
+            WndItemGameChest c = ui.wndNewMainMono.itemGameChest;
+            Nest(c.goChest.transform, c.imgChest, c.goUnlock, c.goCountdown, c.goAdOpen, c.goOpen);
+            Nest(c.goUnlock.transform, c.txtUnlock, c.txtUnlockTime);
+            Nest(c.goCountdown.transform, c.txtCountdown);
+            Nest(c.goAdOpen.transform, c.txtAdOpen);
+            Nest(c.goOpen.transform, c.txtOpen);
+
             // The seven days of the sign-in window.
             Children<WndItemDailyBonus>(ui.wndDailyBonusMono.goGrid.transform, "day1", "day2", "day3", "day4", "day5", "day6", "day7");
 
             // The offline and online reward windows: the claim label sits in its button, the income line in its own row.
             foreach (WndOfflineRewardMono w in new[] { ui.wndOfflineRewardMono, ui.wndOnlineRewardMono })
             {
-                w.txtRecv.transform.SetParent(w.btnRecv.transform, false);
+                Nest(w.btnRecv.transform, w.txtRecv);
                 Group(w.transform, "goIncome", w.txtIncome);
             }
 
@@ -59,12 +67,14 @@ namespace Player
                 wnd.gameObject.SetActive(false);
         }
 
-        /// <summary>A section object under parent holding the given objects, as the scene file nests them.</summary>
-        static void Group(Transform parent, string name, params Object[] parts)
+        /// <summary>A section object under parent holding the given objects.</summary>
+        static void Group(Transform parent, string name, params Object[] parts) => Nest(Engine.AddPlaceholderChild<RectTransform>(parent, name), parts);
+
+        /// <summary>Moves the given objects (GameObjects or components) under parent, as the scene file nests them.</summary>
+        static void Nest(Transform parent, params Object[] parts)
         {
-            Transform group = Engine.AddPlaceholderChild<RectTransform>(parent, name);
             foreach (Object o in parts)
-                (o is GameObject go ? go.transform : ((Component)o).transform).SetParent(group, false);
+                (o is GameObject go ? go.transform : ((Component)o).transform).SetParent(parent, false);
         }
     }
 }

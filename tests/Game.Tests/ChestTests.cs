@@ -1,6 +1,5 @@
 using System.Linq;
 using Player;
-using UnityEngine;
 using Xunit;
 
 public class ChestTests
@@ -41,11 +40,11 @@ public class ChestTests
     public void OnlyOneChestUnlocksAtATimeAndNoneOpensBeforeItsTimer()
     {
         Boot(chests: new[] { (2001, 0L), (2002, 0L) });
-        Assert.Equal("00:05:00", TestGame.Text(Slot + "/txtUnlockTime"));
+        Assert.Equal("00:05:00", TestGame.Text(Slot + "/goChest/goUnlock/txtUnlockTime"));
         Host.Click(Slot);
         Host.Click(Details + "btnCountdown");
         Assert.False(Shown(Details));
-        Assert.True(Shown(Slot + "/goCountdown"));
+        Assert.True(Shown(Slot + "/goChest/goCountdown"));
         Assert.InRange(Bag.ChestData[0].Exp - Now, 299, 300);
 
         // The running chest opens only by ad before its time.
@@ -68,7 +67,7 @@ public class ChestTests
     public void ReadyChestRevealsItsDropsOneByOneAndGrantsThemOnClose()
     {
         Boot(chests: (2001, Now - 5));
-        Assert.Equal("开启", TestGame.Text(Slot + "/txtOpen"));
+        Assert.Equal("开启", TestGame.Text(Slot + "/goChest/goOpen/txtOpen"));
         Host.Click(Slot);
         Assert.Empty(Bag.ChestData);
         RevealAll(1);
