@@ -19,7 +19,7 @@ namespace Player
             foreach (Component c in children) c.transform.SetParent(parent.transform, false);
         }
 
-        /// <summary>The match screen's layout (Close hides Panel; the map wall wakes when goMatch first shows), the map thumbnails and the maps' label.</summary>
+        /// <summary>MainUI's part of the fight: the match screen's layout (Close hides Panel; the map wall wakes when goMatch first shows), the pre-fight pick window, the map thumbnails and the maps' label.</summary>
         static void SetupMatchScreen()
         {
             // This scene's own canvas (the one kept from the first load is found first).
@@ -30,6 +30,16 @@ namespace Player
             lc.Guide.gameObject.SetActive(false);
             Engine.AddPlaceholderChild<WaterfallItem>(lc.Waterfall.scrollView.content, "WaterfallItem");
             lc.Waterfall.scrollView.itemTemplate = lc.Waterfall.scrollView.content.GetChild(0).gameObject;
+            // The pre-fight pick window (buffs, weapons, the trial role): the item templates in the grid, each text on its part; it starts closed.
+            WndAdConfirmationMono pick = Root<MgrMainUI>().wndAdConfirmationMono;
+            Under(pick.transGrid, pick.wndItemBuff, pick.wndItemWeapon);
+            Under(pick.goTitle.transform, pick.txtTitle);
+            Under(pick.btnClose.transform, pick.txtClose);
+            Under(pick.btnRandom.transform, pick.txtRandom);
+            Under(pick.goDesc.transform, pick.txtDesc);
+            Under(pick.goRole.transform, pick.txtRoleName, pick.txtRoleAttr);
+            pick.gameObject.SetActive(false);
+
             Addressables.Labels["Scene"] = new List<string>(ScoreMaps);
             foreach (string map in ScoreMaps) SpriteLoader.Load("Dynamic", map);
         }

@@ -31,8 +31,9 @@ namespace Player
             gym.TreadmillOrderList = Line(gym, "TreadmillOrderList", FitnessType.Treadmill, 8, 6);
             gym.LokerRoomOrderList = Line(gym, "LokerRoomOrderList", FitnessType.VendingMachine, -8, 6);
 
-            // The visitor model: its path agent sits on the visitor's own object.
+            // The visitor model (loaded once a run): its path agent sits on the visitor's own object.
             var donkey = Resources.Load<GameObject>("Fit_Donkey");
+            if (donkey.TryGetComponent(out FitnessPlayer _)) return;
             var agent = donkey.AddComponent<AINodePath>();
             var visitor = donkey.AddComponent<FitnessPlayer>();
             Object.DestroyImmediate(visitor.AIPath.gameObject);

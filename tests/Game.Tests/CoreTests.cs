@@ -200,7 +200,7 @@ public class CoreTests
     [Fact]
     public void RewardedAdPaysWhenTheTestSwitchDeliversAnAd()
     {
-        TestGame.Boot(prepare: () => FenvaDex.Union.LightGameSDK.TestAdsAvailable = true);
+        TestGame.Boot(ads: true);
         Host.Wait(3);
         Assert.True(AdsManager.instance.IsRewardVideoReady());
         int rewarded = 0;

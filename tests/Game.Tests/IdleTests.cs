@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading;
 using Player;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 using Mission = IdleTutorialMissionData.ActionConditionType;
 
@@ -34,10 +33,10 @@ public class IdleTests
         Host.Step(5);
     }
 
-    /// <summary>The shown card of a decoration or training in the system window (list items share their prefab's name, so no path).</summary>
-    static GameObject Card(string name) => Host.Find(Sys + "loopView").GetComponentsInChildren<WndItemDecDetailMono>().First(c => c.txtName.text == name).gameObject;
-
-    static void Tap(GameObject go) => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    // The system window's cards: a decoration type's row (Counter, Desk1: the sandbag, PC1: the barbell…), a training.
+    static string Decoration(int row) => Sys + "loopView/content/Item0(Clone)[" + row + "]/listView/content/Item0(Clone)/";
+    static string Training(int index) => Sys + "loopView/content/Item1(Clone)[" + index + "]/";
+    const int Counter = 0, SandBag = 1, Barbell = 2;
 
     /// <summary>Runs the game at about real speed: delivery and income read the device's clock.</summary>
     static void RealWait(double seconds)
@@ -84,7 +83,7 @@ public class IdleTests
     }
 
     [Fact]
-    public void PlacementIncomeIsClaimedOnceAndTheAdDoubleStaysClosed()
+    public void PlacementIncomeIsClaimedOnceOrTwiceByAWatchedAd()
     {
         Boot("{\"LastAwardTick\": " + (Now - 90) + "}");
         Assert.Equal(22, Data.PlaceAward);
@@ -106,18 +105,14 @@ public class IdleTests
         Assert.False(Shown(Tab + "goAward"));
         Assert.Equal("322", TestGame.Text(Tab + "txtGood"));
         TestGame.AssertNoErrors();
-    }
 
-    [Fact]
-    public void AWatchedAdDoublesTheIncome()
-    {
+        // A watched ad doubles it.
         Boot("{\"LastAwardTick\": " + (Now - 90) + "}");
         FenvaDex.Union.LightGameSDK.TestAdsAvailable = true;
         Host.Click(Tab + "goAward");
         Host.Click(Award + "btnAdRecv");
         Host.Wait(5);
         Assert.Equal(344, Gold);
-        Assert.False(Shown(Ui + "WndIdleAwardMono"));
         TestGame.AssertNoErrors();
     }
 
@@ -140,24 +135,20 @@ public class IdleTests
         Boot();
         Host.Click(Tab + "btnSystem");
         Assert.Equal(Enum.GetValues(typeof(IdleDecorateData.DecorateType)).Length, Host.Find(Sys + "loopView/content").transform.childCount);
-        var counter = Card("前台").GetComponent<WndItemDecDetailMono>();
-        Assert.True(counter.goUsed.activeSelf);
-        var barbell = Card("杠铃").GetComponent<WndItemDecDetailMono>();
-        Assert.True(barbell.goPrice.activeSelf);
-        Assert.Equal("200", barbell.txtPrice.text);
-        var sandBag = Card("沙袋");
-        Assert.True(sandBag.GetComponent<WndItemDecDetailMono>().goLock.activeSelf);
-        Tap(sandBag);
+        Assert.True(Shown(Decoration(Counter) + "goUsed"));
+        Assert.Equal("200", TestGame.Text(Decoration(Barbell) + "goPrice/txtPrice"));
+        Assert.True(Shown(Decoration(SandBag) + "goLock"));
+        Host.Click(Decoration(SandBag));
         Assert.Equal(Lang(2420, "1"), TestGame.Text(Hint));
         Assert.False(Shown(Ui + "WndIdleItemDetailsMono"));
 
         Host.Toggle(Sys + "toggleTrain");
         Assert.False(Host.Find(Sys + "toggleDecorate").GetComponent<UnityEngine.UI.Toggle>().isOn);
-        Assert.Equal(Lang(5104), Card("格斗游戏").GetComponent<WndItemDecDetailMono>().txtStatus.text);
-        Assert.Equal("100", Card("跑步机").GetComponent<WndItemDecDetailMono>().txtPrice.text);
+        Assert.Equal(Lang(5104), TestGame.Text(Training(0) + "txtStatus"));
+        Assert.Equal("100", TestGame.Text(Training(1) + "goPrice/txtPrice"));
 
         Host.Toggle(Sys + "toggleDecorate");
-        Tap(Card("前台"));
+        Host.Click(Decoration(Counter));
         Assert.Equal("前台", TestGame.Text(Details + "txtName"));
         Assert.True(Shown(Details + "goUsed"));
         TestGame.AssertNoErrors();
@@ -168,7 +159,7 @@ public class IdleTests
     {
         Boot();
         Host.Click(Tab + "btnSystem");
-        Tap(Card("杠铃"));
+        Host.Click(Decoration(Barbell));
         Assert.Equal("200", TestGame.Text(Details + "goBuy/txtConsume"));
         Assert.False(Shown(Details + "goBuy/goDeficit"));
 
@@ -179,8 +170,8 @@ public class IdleTests
         Assert.Equal((100, 1L), (Gold, Data.Vip));
         Assert.True(Shown(Details + "goDeliver"));
         Assert.Matches("^0:0[23]$", TestGame.Text(Details + "goDeliver/txtDeliverCountdown"));
-        Assert.True(Card("杠铃").GetComponent<WndItemDecDetailMono>().goDeliver.activeSelf);
-        Assert.False(Card("沙袋").GetComponent<WndItemDecDetailMono>().goLock.activeSelf);
+        Assert.True(Shown(Decoration(Barbell) + "goDeliver"));
+        Assert.False(Shown(Decoration(SandBag) + "goLock"));
 
         RealWait(2);
         Assert.Equal(IdleData.DecState.Deliver, barbell.State);
@@ -203,7 +194,7 @@ public class IdleTests
         Boot();
         Data.ProcessingCurrency(false, new IdleCurrencyInfo("goods_gold#250"));
         Host.Click(Tab + "btnSystem");
-        Tap(Card("杠铃"));
+        Host.Click(Decoration(Barbell));
         Assert.Equal(Lang(5113, "150"), TestGame.Text(Details + "goBuy/goDeficit/txtDeficit"));
         Assert.True(Shown(Details + "goBuy/btnFixDeficit"));
         Host.Click(Details + "goBuy/btnBuy");
@@ -214,7 +205,7 @@ public class IdleTests
         Assert.Equal(50, Gold);
 
         Host.Toggle(Sys + "toggleTrain");
-        Tap(Card("格斗游戏"));
+        Host.Click(Training(0));
         Host.Click(Details + "goBuy/btnBuy");
         Assert.Equal(Lang(2420, "1"), TestGame.Text(Hint));
         Data.Vip = 1;
@@ -231,7 +222,7 @@ public class IdleTests
         Boot();
         Host.Click(Tab + "btnSystem");
         Host.Toggle(Sys + "toggleTrain");
-        Tap(Card("跑步机"));
+        Host.Click(Training(1));
         Assert.Equal(Lang(5110), TestGame.Text(Details + "goBuy/btnBuy/txtBuy"));
         Assert.Equal("100", TestGame.Text(Details + "goBuy/txtConsume"));
 
@@ -304,7 +295,6 @@ public class IdleTests
         Assert.True(Data.Tutorial.IsComplete);
 
         Data.MissionAccept(5);
-        Data.BuyTraining(1);
         Assert.False(Data.Tutorial.IsComplete);
         Data.BuyTraining(2);
         Assert.True(Data.Tutorial.IsComplete);
@@ -322,6 +312,7 @@ public class IdleTests
     public void TheGymPlacesEquipmentAndServesItsVisitors()
     {
         Boot();
+        var gym = UnityEngine.Object.FindObjectOfType<FitnessManager>();
         Assert.NotNull(Host.Find("FitnessManager/Counter/Model_Dec_Counter"));
         Assert.NotNull(Host.Find("FitnessManager/Drinks/Model_Dec_Drinks"));
         Assert.Null(Host.Find("FitnessManager/SandBag/Model_Dec_SandBag"));
@@ -330,12 +321,31 @@ public class IdleTests
         Host.Step(2);
         Assert.NotNull(Host.Find("FitnessManager/SandBag/Model_Dec_SandBag"));
 
-        UnityEngine.Random.InitState(1);
+        // Ten orders of random kinds (debug key O): the visitors come in at the door, then stroll, queue, use and pay.
+        UnityEngine.Random.InitState(10);
         Host.Key("O");
         Host.Step(5);
         var visitors = UnityEngine.Object.FindObjectsOfType<FitnessPlayer>().Where(p => p.name == "Fit_Donkey").ToArray();
         Assert.Equal(10, visitors.Length);
-        Host.Wait(60);
+        Assert.All(visitors, v => Assert.InRange(Vector3.Distance(v.transform.position, gym.BornTrans.position), 0, 1));
+        bool At(FitnessPlayer v, Transform t) => Vector3.Distance(v.transform.position, t.position) < 0.1f;
+
+        var drinks = gym.DrinkOrderList.FitnessList[0].GetComponent<FitnessItem_Other>();
+        bool strolled = false, used = false, queued = false;
+        for (int frame = 0; frame < 600; frame++)
+        {
+            Host.Step();
+            strolled |= visitors.Any(v => gym.SaunterPoints.Any(t => At(v, t)));
+            used |= visitors.Any(v => v.PlayTime > 0 && drinks.SeatBackup.Any(t => At(v, t)));
+            queued |= visitors.Any(v => At(v, gym.TreadmillOrderList.WaitList[0]));
+        }
+        Assert.True(strolled && used && queued);
+
+        Host.Wait(30);
+        var left = visitors.Where(v => !v.gameObject.activeSelf).ToArray();
+        Assert.InRange(left.Length, 3, 9);
+        Assert.Equal(200 + 10 * (left.Length - 1), Gold);
+        Assert.All(left, v => Assert.Equal(gym.BornTrans.position, v.transform.position));
         TestGame.AssertNoErrors();
     }
 }

@@ -60,7 +60,7 @@ public class RoleTests
     [Fact]
     public void EveryTenthLevelIsABreakthroughByAd()
     {
-        TestGame.Boot(prepare: () => { Saved(10, 5); FenvaDex.Union.LightGameSDK.TestAdsAvailable = true; });
+        TestGame.Boot(prepare: () => Saved(10, 5), ads: true);
         Host.Wait(3);
         Assert.False(Shown(Role + "btnUpgrade"));
         Host.Click(Role + "goAdsUpgrade");

@@ -16,9 +16,8 @@ public class ShopTests
     /// <summary>A saved player past the tutorial with the shop open (three games played), on role 1001.</summary>
     internal static void Boot(int diamond = 500, int skinCoin = 0, long gold = 1000, bool ads = false, Action prepare = null)
     {
-        TestGame.Boot(prepare: () =>
+        TestGame.Boot(ads: ads, prepare: () =>
         {
-            FenvaDex.Union.LightGameSDK.TestAdsAvailable = ads;
             GameSettings.SystemLanguage = "Chinese";
             Player.Uid = "test";
             Player.GameCount = 3;

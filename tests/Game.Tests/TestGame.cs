@@ -21,6 +21,7 @@ public static class TestGame
     /// <summary>Drops the game's static state and the saved player.</summary>
     public static void Reset()
     {
+        Engine.Reset();
         var types = typeof(SingletonManager).Assembly.GetTypes().Where(t => IsGame(t) && !t.IsGenericTypeDefinition).ToArray();
         initial ??= types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             .Where(Settable).Select(f => (f, Copy(f.GetValue(null)))).ToArray();
@@ -42,15 +43,17 @@ public static class TestGame
 
     /// <summary>
     /// A player reaching the lobby: guideLevel is PlayerData.HandGuideLevel (13 = past the first-run
-    /// tutorials); prepare may set saved data before the start. Runs until the tables are loaded.
+    /// tutorials); prepare may set saved data once the scene is loaded, before the tables are. Runs
+    /// until the tables are loaded. ads: the ad stand-in delivers ads from the start.
     /// </summary>
-    public static void Boot(int guideLevel = 13, Action prepare = null, bool idle = false)
+    public static void Boot(int guideLevel = 13, Action prepare = null, bool idle = false, bool ads = false)
     {
         Reset();
+        FenvaDex.Union.LightGameSDK.TestAdsAvailable = ads;
         BasePrefData<PlayerData>.Instance.HandGuideLevel = guideLevel;
         BasePrefData<PlayerData>.Instance.Save();
-        prepare?.Invoke();
         Host.Boot(idle);
+        prepare?.Invoke();
         Host.Step(3);
         Assert.True(BaseSingleton<MgrRefData>.Ins.HadLoad);
     }
