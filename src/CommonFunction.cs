@@ -304,6 +304,8 @@ public static class CommonFunction
                 break;
             case RewardType.Item:
                 BasePrefData<PlayerBag>.Instance.Add(data.Id, (int)num);
+                // The equip tab's bag (WndEquip) listens for this to show the new item.
+                Messenger.Broadcast("RefreshBagData");
                 break;
             case RewardType.Chest:
                 BasePrefData<PlayerBag>.Instance.AddChest(data.Id, (int)num);

@@ -412,14 +412,15 @@ public class WndToutorial : BaseWndSingleton<WndToutorial,WndToutorialMono>
             })));
        });
        // The countdown label on the clone is filled only once chest data exists; it takes the
-       // second TextMeshProUGUI under the clone and throws if there is fewer than two.
+       // second TextMeshProUGUI under the clone (still hidden then, so inactive ones count) and
+       // throws if there is fewer than two.
        mono.StartCoroutine(WaitUntil(() =>
            {
                return BaseWndSingleton<WndGameChest,WndGameChestMono>.Instance.Data!=null;
            },() =>
            {
                string unlockTime = CommonFunction.ParseSecondsToString(BaseWndSingleton<WndGameChest,WndGameChestMono>.Instance.Data.ChestUnlockSec());
-               ((TextMeshProUGUI)btnCountdown.GetComponentsInChildren<TextMeshProUGUI>()[1]).SetText(unlockTime);
+               ((TextMeshProUGUI)btnCountdown.GetComponentsInChildren<TextMeshProUGUI>(true)[1]).SetText(unlockTime);
            }));
         SetGuideHandAni(btnCountdown.transform, Vector3.zero, Vector3.down * 160f, Vector2.up*10f, .5f);
     }

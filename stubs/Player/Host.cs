@@ -47,18 +47,18 @@ namespace Player
         /// The object at PATH (names from a root joined by '/'), active or not; null if none. A name may end in
         /// [N] to take the N-th (from 0) of the objects of that name under the same parent (list items share names).
         /// </summary>
-        public static GameObject Find(string path) => Find(Roots().Select(r => r.transform), path.Trim('/').Split('/'), 0)?.gameObject;
+        public static GameObject Find(string path) => Find(Roots().Select(r => r.transform), path.Trim('/').Split('/'), 0, false)?.gameObject;
 
-        static Transform Find(IEnumerable<Transform> level, string[] parts, int i)
+        static Transform Find(IEnumerable<Transform> level, string[] parts, int i, bool shownOnly)
         {
             string name = parts[i];
             int index = -1, open = name.LastIndexOf('[');
             if (open > 0 && name.EndsWith("]") && int.TryParse(name.Substring(open + 1, name.Length - open - 2), out index)) name = name.Substring(0, open);
-            var named = level.Where(t => t.name == name).ToList();
+            var named = level.Where(t => t.name == name && (!shownOnly || t.gameObject.activeInHierarchy)).ToList();
             // Without [N] every object of the name is tried in turn, as two roots may share a name.
             foreach (Transform t in index < 0 ? named : named.Skip(index).Take(1))
             {
-                Transform found = i == parts.Length - 1 ? t : Find(t.Cast<Transform>(), parts, i + 1);
+                Transform found = i == parts.Length - 1 ? t : Find(t.Cast<Transform>(), parts, i + 1, shownOnly);
                 if (found != null) return found;
             }
             return null;
@@ -67,20 +67,10 @@ namespace Player
         /// <summary>The object at PATH for a tap: where several siblings share a name, the one that shows.</summary>
         static GameObject Active(string path)
         {
-            GameObject go = Shown(Roots(), path.Trim('/').Split('/'), 0) ?? Find(path);
+            GameObject go = Find(Roots().Select(r => r.transform), path.Trim('/').Split('/'), 0, true)?.gameObject ?? Find(path);
             if (go == null) throw new ArgumentException("no object at " + path);
             if (!go.activeInHierarchy) throw new ArgumentException("not active: " + path);
             return go;
-        }
-
-        static GameObject Shown(IEnumerable<GameObject> level, string[] names, int i)
-        {
-            foreach (GameObject go in level.Where(g => g.name == names[i] && g.activeInHierarchy))
-            {
-                GameObject found = i == names.Length - 1 ? go : Shown(go.transform.Cast<Transform>().Select(t => t.gameObject), names, i + 1);
-                if (found != null) return found;
-            }
-            return null;
         }
 
         static PointerEventData Pointer(GameObject go)

@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using TMPro;
 
 namespace Player
 {
@@ -14,31 +13,38 @@ namespace Player
         /// <summary>The maps under the Addressables label "Scene" (their names as the RankToUnLock table and the Dynamic atlas give them).</summary>
         public static readonly string[] ScoreMaps = { "L_Bridge", "L_Cannon", "L_Fan" };
 
-        static void Under(Component parent, params Component[] children)
-        {
-            foreach (Component c in children) c.transform.SetParent(parent.transform, false);
-        }
-
         /// <summary>MainUI's part of the fight: the match screen's layout (Close hides Panel; the map wall wakes when goMatch first shows), the pre-fight pick window, the map thumbnails and the maps' label.</summary>
         static void SetupMatchScreen()
         {
             // This scene's own canvas (the one kept from the first load is found first).
             LoadingCanvas lc = System.Array.Find(Object.FindObjectsOfType<LoadingCanvas>(), c => c.gameObject.scene == SceneManager.GetActiveScene());
-            Under(lc.Panel.transform, lc.goWait.transform, lc.txtGameTip.transform, lc.goMatch.transform);
-            Under(lc.goMatch.transform, lc.Waterfall, lc.goMatchStatus.transform, lc.text, lc.txtPlayer, lc.txtCount);
+            Nest(lc.Panel.transform, lc.goWait, lc.txtGameTip, lc.goMatch);
+            Nest(lc.goMatch.transform, lc.Waterfall, lc.goMatchStatus, lc.text, lc.txtPlayer, lc.txtCount);
+            // The canvas starts hidden (SingletonManager shows its wait at boot; the copy a return to the lobby loads stays hidden).
+            lc.Panel.SetActive(false);
+            lc.adWait.SetActive(false);
+            Nest(lc.adWait.transform, lc.txtAdWait);
             lc.goMatch.SetActive(false);
             lc.Guide.gameObject.SetActive(false);
             Engine.AddPlaceholderChild<WaterfallItem>(lc.Waterfall.scrollView.content, "WaterfallItem");
             lc.Waterfall.scrollView.itemTemplate = lc.Waterfall.scrollView.content.GetChild(0).gameObject;
             // The pre-fight pick window (buffs, weapons, the trial role): the item templates in the grid, each text on its part; it starts closed.
             WndAdConfirmationMono pick = Root<MgrMainUI>().wndAdConfirmationMono;
-            Under(pick.transGrid, pick.wndItemBuff, pick.wndItemWeapon);
-            Under(pick.goTitle.transform, pick.txtTitle);
-            Under(pick.btnClose.transform, pick.txtClose);
-            Under(pick.btnRandom.transform, pick.txtRandom);
-            Under(pick.goDesc.transform, pick.txtDesc);
-            Under(pick.goRole.transform, pick.txtRoleName, pick.txtRoleAttr);
+            Nest(pick.transGrid, pick.wndItemBuff, pick.wndItemWeapon);
+            Nest(pick.goTitle.transform, pick.txtTitle);
+            Nest(pick.btnClose.transform, pick.txtClose);
+            Nest(pick.btnRandom.transform, pick.txtRandom);
+            Nest(pick.goDesc.transform, pick.txtDesc);
+            Nest(pick.goRole.transform, pick.txtRoleName, pick.txtRoleAttr);
             pick.gameObject.SetActive(false);
+            // The chest window's countdown button holds its two texts (the tutorial writes the unlock time into the second).
+            WndGameChestMono chest = Root<MgrMainUI>().WndGameChestMono;
+            Nest(chest.btnCountdown.transform, chest.txtCountdown, chest.txtCountdown2);
+
+            // The equip slots are images (the weapon-upgrade tutorial makes its copy of a slot catch the tap).
+            foreach (Transform grid in new[] { Root<MgrMainUI>().WndEquipMono.gridEquips, Root<MgrMainUI>().WndEquipMono.gridWeapons })
+                foreach (Transform slot in grid)
+                    if (slot.GetComponents<Image>().Length == 0) slot.gameObject.AddComponent<Image>();
 
             Addressables.Labels["Scene"] = new List<string>(ScoreMaps);
             foreach (string map in ScoreMaps) SpriteLoader.Load("Dynamic", map);
@@ -50,29 +56,29 @@ namespace Player
             FightUIMgr ui = Root<FightUIMgr>();
             Panel_Console console = ui.console;
             console.scoreItems = Children<ScoreItem>(console.goScored.transform, "Score1", "Score2", "Score3", "Score4", "Score5", "Score6", "Score7", "Score8");
-            Under(console.goScored.transform, console.txtCountdown);
-            Under(console.goBreak.transform, console.imgBreak, console.btnBreak.transform, console.maskBreak.transform, console.txtBreak);
+            Nest(console.goScored.transform, console.txtCountdown);
+            Nest(console.goBreak.transform, console.imgBreak, console.btnBreak, console.maskBreak, console.txtBreak);
 
             Panel_Toutorial tutorial = ui.toutorial;
             tutorial.goSteps = Array(Children<Transform>(tutorial.transform, "StepMove", "StepAttack", "StepJumpKick", "StepThrow"), t => t.gameObject);
-            Under(tutorial.goTip.transform, tutorial.txtName, tutorial.txtStep);
-            Under(tutorial.btnSkip.transform, tutorial.txtSkip);
+            Nest(tutorial.goTip.transform, tutorial.txtName, tutorial.txtStep);
+            Nest(tutorial.btnSkip.transform, tutorial.txtSkip);
 
             ui.countDown.imgTime = Children<Image>(ui.countDown.transform, "Time1", "Time2", "Time3");
             foreach (Image img in ui.countDown.imgTime) img.gameObject.SetActive(false);
 
             Panel_Revive revive = ui.revive;
             Engine.AddPlaceholderChild<Image>(revive.btnRevive.transform, "imgAd");
-            Under(revive.btnRevive.transform, revive.txtRevive);
-            Under(revive.btnCancel.transform, revive.txtCancel);
+            Nest(revive.btnRevive.transform, revive.txtRevive);
+            Nest(revive.btnCancel.transform, revive.txtCancel);
 
             Panel_Result result = ui.result;
-            Under(result.goResult.transform, result.txtTitle, result.btnClose.transform, result.btnAdsClose.transform, result.txtResult, result.imgRank,
-                result.tranStars, result.txtRank, result.txtReward, result.tranRewards, result.goRanking.transform);
-            Under(result.goSimple.transform, result.txtSimpleResult);
-            Under(result.btnClose.transform, result.txtClose);
-            Under(result.btnAdsClose.transform, result.txtAdsClose);
-            Under(result.goRanking.transform, result.txtRanking1, result.txtRanking2, result.imgRanking);
+            Nest(result.goResult.transform, result.txtTitle, result.btnClose, result.btnAdsClose, result.txtResult, result.imgRank,
+                result.tranStars, result.txtRank, result.txtReward, result.tranRewards, result.goRanking);
+            Nest(result.goSimple.transform, result.txtSimpleResult);
+            Nest(result.btnClose.transform, result.txtClose);
+            Nest(result.btnAdsClose.transform, result.txtAdsClose);
+            Nest(result.goRanking.transform, result.txtRanking1, result.txtRanking2, result.imgRanking);
             foreach (Transform star in Children<Transform>(result.tranStars, "Star1", "Star2", "Star3", "Star4", "Star5"))
                 Engine.AddPlaceholderChild<Image>(star, "On");
             Engine.AddPlaceholderChild<WndItemRewardMono>(result.tranRewards, "WndItemRewardMono");
@@ -96,13 +102,13 @@ namespace Player
                     bridge.SafeAreaCenter_Bridge = Children<Transform>(bridge.Drawbridge, "SafeCenter");
                     break;
                 case Config_Cannon cannon:
-                    cannon.GameTime = 150;
+                    cannon.GameTime = 90;
                     cannon.PointCount = 4;
                     cannon.GetPathPoints();
                     break;
                 case Config_Fan fan:
-                    fan.FanInterval = 15;
-                    fan.DropTime = 30;
+                    fan.FanInterval = 10;
+                    fan.DropTime = 20;
                     for (int i = 0; i < 5; i++)
                     {
                         Transform ground = Engine.AddPlaceholderChild<Transform>(fan.transform, "Ground" + (i + 1));
@@ -118,12 +124,13 @@ namespace Player
                     break;
             }
 
-            List<RoleData> roles = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.refList;
+            // The roles' models (the tutorials spawn their enemies from them through GamePool), and the map's fighters.
+            GameObject[] models = Array(BaseRefDataSingleton<RefRoleList, RoleData>.Instance.refList.ToArray(), r => FighterPrefab(r.Model));
             int count = config is Config_Guide ? 1 : 8;
             List<PlayerCtrl> fighters = Root<PlayerManager>().PlayerList;
             for (int i = 0; i < count; i++)
             {
-                GameObject go = Object.Instantiate(FighterPrefab(roles[i % roles.Count].Model));
+                GameObject go = Object.Instantiate(models[i % models.Length]);
                 go.transform.position = Quaternion.Euler(0, 360f * i / count, 0) * new Vector3(0, 1, -6);
                 fighters.Add(go.GetComponent<PlayerCtrl>());
             }
