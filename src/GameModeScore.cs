@@ -29,6 +29,7 @@ public class GameModeScore : GameModeBasic
     protected List<ScoreData> scores = new List<ScoreData>();
     protected int leftTime;
     protected bool revived;
+    protected List<RefRoleList.RoleModel> enemies;
 
     public override void Init()
     {
@@ -36,6 +37,8 @@ public class GameModeScore : GameModeBasic
 
         MapConfig = GameModeManager.Instance.GetComponent<SceneConfigBase>();
         mainPlayer = PlayerManager.Instance.PlayerList[0];
+        EnemiesData info = BaseRefDataSingleton<RefEnemiesList, EnemiesData>.Instance.Get(BasePrefData<PlayerRank>.Instance.RankIndex + 1);
+        enemies = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.RandomEnemies(PlayerManager.Instance.PlayerList.Count - 1, info.EquipQuality);
         foreach (PlayerCtrl ctrl in PlayerManager.Instance.PlayerList)
         {
             InitPlayer(ctrl);
@@ -61,12 +64,16 @@ public class GameModeScore : GameModeBasic
             ctrl.Name = BasePrefData<PlayerRank>.Instance.Name;
             attrs = SingletonManager.Ins.GetPlayerAttrs();
             GameModeManager.Instance.GoldMultiple = GetAttr(attrs, AttrType.GoldPer, 0);
+            // The equipped weapons, in slot order.
+            ctrl.Weapons = BasePrefData<PlayerEquip>.Instance.Weapons.Where(uid => !string.IsNullOrEmpty(uid))
+                .Select(uid => BasePrefData<PlayerBag>.Instance.Get(uid)).Where(item => item != null).Select(item => item.Id).ToList();
         }
         else
         {
             ctrl.Name = BaseRefDataSingleton<RefRandomNameList, RandomNameData>.Instance.GetName();
-            List<RoleData> roles = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.refList;
-            attrs = SingletonManager.Ins.GetEnemyAttrs(roles[RandomTool.Range(0, roles.Count)]);
+            RefRoleList.RoleModel enemy = enemies[scores.Count - 1];
+            attrs = SingletonManager.Ins.GetEnemyAttrs(enemy.Data);
+            ctrl.Weapons = enemy.Weapons;
             ctrl.AILevel = Mathf.Clamp(BasePrefData<PlayerRank>.Instance.RankIndex + 1, 1, GameModeManager.JointCfg.MaxAILevel);
         }
 
@@ -125,6 +132,11 @@ public class GameModeScore : GameModeBasic
         foreach (ScoreData score in scores)
         {
             score.Ctrl.WakeUp();
+            // A trial weapon picked before the match takes the player's hand instead of the equipped ones.
+            if (score.Ctrl != mainPlayer || string.IsNullOrEmpty(SingletonManager.Ins.MainPlayerWeapon))
+            {
+                score.Ctrl.AttachWeapon();
+            }
             // GetAI needs a behaviour for the level in JointConfig.
             if (!score.Ctrl.IsRole && score.Ctrl.AILevel <= GameModeManager.JointCfg.Behaviors.Length)
             {

@@ -22,6 +22,7 @@ namespace Player
         public static void Boot(bool idleMode = false)
         {
             Engine.Reset();
+            held.Clear();
             Scenes.IdleMode = idleMode;
             SceneManager.Builder = Scenes.Build;
             SceneManager.BuildScenes = Scenes.BuildOrder;
@@ -86,9 +87,10 @@ namespace Player
         {
             GameObject go = Active(path);
             var data = Pointer(go);
-            Send(go, data, ExecuteEvents.pointerDownHandler);
-            Send(go, data, ExecuteEvents.pointerUpHandler);
-            if (Send(go, data, ExecuteEvents.pointerClickHandler) == null) throw new ArgumentException("nothing to click at " + path);
+            bool pressed = Send(go, data, ExecuteEvents.pointerDownHandler) != null;
+            pressed |= Send(go, data, ExecuteEvents.pointerUpHandler) != null;
+            // A stick or a fight button takes the tap as its press and release, without a click handler.
+            if (Send(go, data, ExecuteEvents.pointerClickHandler) == null && !pressed) throw new ArgumentException("nothing to click at " + path);
         }
 
         static GameObject Send<T>(GameObject go, BaseEventData data, ExecuteEvents.EventFunction<T> f) where T : IEventSystemHandler
@@ -120,16 +122,39 @@ namespace Player
             else throw new ArgumentException("no input field at " + path);
         }
 
-        /// <summary>A drag by (dx, dy) screen units: begin-drag, drag, end-drag.</summary>
-        public static void Drag(string path, float dx, float dy)
+        /// <summary>
+        /// A drag by (dx, dy) screen units: begin-drag, drag, end-drag. hold: the finger moves there in a few drag events
+        /// and stays down (as a thumb on a stick) until Release.
+        /// </summary>
+        public static void Drag(string path, float dx, float dy, bool hold = false)
         {
             GameObject go = Active(path);
             var data = Pointer(go);
             Send(go, data, ExecuteEvents.pointerDownHandler);
             Send(go, data, ExecuteEvents.beginDragHandler);
-            data.delta = new Vector2(dx, dy);
-            data.position += data.delta;
-            Send(go, data, ExecuteEvents.dragHandler);
+            int moves = hold ? 4 : 1;
+            for (int i = 0; i < moves; i++)
+            {
+                data.delta = new Vector2(dx, dy) / moves;
+                data.position += data.delta;
+                Send(go, data, ExecuteEvents.dragHandler);
+            }
+            if (hold) held[path] = (go, data);
+            else Lift(go, data);
+        }
+
+        static readonly Dictionary<string, (GameObject go, PointerEventData data)> held = new Dictionary<string, (GameObject, PointerEventData)>();
+
+        /// <summary>Lifts the finger that a held drag left down at PATH: end-drag, pointer up.</summary>
+        public static void Release(string path)
+        {
+            if (!held.TryGetValue(path, out var f)) throw new ArgumentException("no finger held at " + path);
+            held.Remove(path);
+            Lift(f.go, f.data);
+        }
+
+        static void Lift(GameObject go, PointerEventData data)
+        {
             Send(go, data, ExecuteEvents.endDragHandler);
             Send(go, data, ExecuteEvents.pointerUpHandler);
         }

@@ -1,6 +1,7 @@
 // The start program of the engine stand-in: loads scene 0 (MainUI) with the saved PlayerPrefs, runs
 // frames, and reads host commands from stdin, one a line:
-//   step N | wait S | tree [PATH] | click PATH | toggle PATH | type PATH TEXT | drag PATH DX DY | key NAME | quit
+//   step N | wait S | tree [PATH] | click PATH | toggle PATH | type PATH TEXT | drag PATH DX DY [hold] | release PATH
+//   | key NAME | quit
 // `--idle` sets the boot scene's SingletonManager.EnableIdleMode (off by default, as in the scene).
 using System;
 using System.Globalization;
@@ -42,7 +43,8 @@ namespace Player
                 case "click": Host.Click(w[1]); Host.Step(); break;
                 case "toggle": Host.Toggle(w[1]); Host.Step(); break;
                 case "type": Host.Type(w[1], line.Substring(line.IndexOf(w[1], 4) + w[1].Length).Trim()); Host.Step(); break;
-                case "drag": Host.Drag(w[1], Num(w[2]), Num(w[3])); Host.Step(); break;
+                case "drag": Host.Drag(w[1], Num(w[2]), Num(w[3]), w.Length > 4 && w[4] == "hold"); Host.Step(); break;
+                case "release": Host.Release(w[1]); Host.Step(); break;
                 case "key": Host.Key(w[1]); Host.Step(); break;
                 default: throw new ArgumentException("unknown command " + w[0]);
             }

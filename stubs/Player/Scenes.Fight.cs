@@ -1,6 +1,8 @@
 // The host's scene table, the fight: the match screen of the boot scene's LoadingCanvas, the Fight scene
 // (build index 1) with its UI, and the map scenes that SingletonManager adds to it, with their fighters.
 using System.Collections.Generic;
+using System.Linq;
+using BehaviorDesigner.Runtime;
 using UnityEngine;
 using UnityEngine.AddressableAssets;
 using UnityEngine.SceneManagement;
@@ -86,6 +88,25 @@ namespace Player
             ui.wndNewConfirmationMono.gameObject.SetActive(false);
             ui.wndNewHintMono.gameObject.SetActive(false);
             Root<GameCamera>().tag = "MainCamera";
+
+            // An HP bar: the enemy's name bar, and the player's own bar with its power and weapon hits; a damage figure shows for a second.
+            HpItem bar = Root<HpUIRoot>().ItemPrefab;
+            Nest(bar.goEnemy.transform, bar.txtEnemy, bar.txtEnemy2, bar.imgHpEnemy);
+            Nest(bar.goSelf.transform, bar.txtSelf, bar.imgHpSelf, bar.imgPower, bar.BulletObj);
+            Nest(bar.BulletObj.transform, bar.BulletBar, bar.CellParent);
+            Root<HpUIRoot>().ItemDamage.AnimTime = 1;
+
+            // The stick and the buttons: a 200-wide base (the radii are shares of it), the thumb's image as fgImage (the kick
+            // aims by it); the buttons' bases stay put and a button reports its release after a drag (skill buttons).
+            JoystickManager joy = Root<JoystickManager>();
+            foreach (Joystick j in new[] { joy.MoveJoy, joy.FightCommonBtn, joy.KickBtn, joy.CatchBtn, joy.ThrowBtn, joy.Atk2Btn })
+            {
+                j.bgImage.rectTransform.sizeDelta = new Vector2(200, 200);
+                j.fgImage = j.thumbTransform.gameObject.AddComponent<Image>();
+                if (j == joy.MoveJoy) continue;
+                j.IsSkillBtn = true;
+                j.ResetPos = Vector3.zero;
+            }
         }
 
         /// <summary>A map: the config's values the code reads, and its fighters (8 on a score map, the player alone on a tutorial map).</summary>
@@ -96,12 +117,16 @@ namespace Player
             {
                 case Config_Guide guide:
                     guide.tarArea.SetActive(false);
+                    Floor(guide.transform, 100);
                     break;
                 case Config_Bridge bridge:
                     bridge.SafeAreaCenter_Ground = Children<Transform>(bridge.Ground, "SafeCenter1", "SafeCenter2");
                     bridge.SafeAreaCenter_Bridge = Children<Transform>(bridge.Drawbridge, "SafeCenter");
+                    Floor(bridge.Ground, 60);
+                    Floor(bridge.Drawbridge, 8);
                     break;
                 case Config_Cannon cannon:
+                    Floor(cannon.Ground, 60);
                     cannon.GameTime = 90;
                     cannon.PointCount = 4;
                     cannon.GetPathPoints();
@@ -119,6 +144,7 @@ namespace Player
                             ThrowPoints = new List<ThrowPointConfig> { Engine.AddPlaceholderChild<ThrowPointConfig>(ground, "ThrowPoints") },
                             SafePoints = new List<Transform>(Children<Transform>(ground, "SafePoint")),
                         });
+                        Floor(ground, 60);
                         fan.Grounds[i].Fan.Wind.SetActive(false);
                     }
                     break;
@@ -135,13 +161,79 @@ namespace Player
                 fighters.Add(go.GetComponent<PlayerCtrl>());
             }
             fighters[0].IsRole = true;
+
+            // The weapons the code loads by model (the items' and the trial weapons'), and a score map's weapons lying about.
+            var rows = BaseRefDataSingleton<RefItemList, ItemData>.Instance.refList.FindAll(i => i.Type == ItemType.Weapon);
+            foreach (string model in rows.ConvertAll(i => i.Model).Concat(BaseRefDataSingleton<RefAdsWeaponList, AdsWeaponData>.Instance.refList.ConvertAll(w => w.Model)).Distinct())
+                WeaponPrefab(model);
+            if (count > 1)
+                for (int i = 0; i < MapWeapons.Length; i++)
+                    Object.Instantiate(WeaponPrefab(MapWeapons[i]), new Vector3(2 * i - 2, 0.5f, 0), Quaternion.identity);
+
+            // The fighters' config asset holds one AI tree per level.
+            JointConfig cfg = Resources.Load<JointConfig>("ScriptableObjectData/JointConfig");
+            if (cfg.Behaviors.Length == 0)
+                cfg.Behaviors = Enumerable.Range(1, cfg.MaxAILevel).Select(i => (ExternalBehavior)Resources.Blank(typeof(ExternalBehavior), "AI_" + i)).ToArray();
+        }
+
+        /// <summary>The weapons that lie about on a score map: a one-hand, a two-hand and a ranged one.</summary>
+        static readonly string[] MapWeapons = { "Wpon_Pan", "Wpon_Hammer", "Wpon_Gun" };
+
+        /// <summary>The map's ground: a collider on the Ground layer, its top at the object's height.</summary>
+        static void Floor(Transform ground, float size)
+        {
+            ground.gameObject.layer = LayerManager.Ground;
+            ground.gameObject.AddComponent<MeshCollider>().sharedMesh = new Mesh { bounds = new Bounds(new Vector3(0, -0.5f, 0), new Vector3(size, 1, size)) };
+        }
+
+        /// <summary>
+        /// A weapon's prefab as its file holds it (built once into the blank asset): the weapon script with its hold (by the
+        /// model: the long ones in two hands, the gun ranged with a bullet), a body, the joint to the hand, the ground and hit
+        /// colliders on the Weapon layer, and its hits (the trial-weapon table's count).
+        /// </summary>
+        static GameObject WeaponPrefab(string model)
+        {
+            GameObject prefab = Resources.Load<GameObject>(model);
+            if (prefab.GetComponents<WponLogicBase>().Length > 0) return prefab;
+            prefab.placeholder = false;
+            prefab.layer = LayerManager.Weapon;
+            prefab.AddComponent<Rigidbody>();
+            ConfigurableJoint joint = prefab.AddComponent<ConfigurableJoint>();
+            bool ranged = model == "Wpon_Gun", twoHands = model == "Wpon_Hammer" || model == "Wpon_Bat" || model == "Wpon_Broom";
+            WponLogicBase wpon;
+            if (ranged)
+            {
+                var gun = prefab.AddComponent<RangedWponLogic>();
+                GameObject bullet = new GameObject("Bullet") { isAsset = true, layer = LayerManager.Weapon };
+                bullet.transform.SetParent(prefab.transform, false);
+                bullet.SetActive(false);
+                var shot = bullet.AddComponent<Bullet_Normal>();
+                shot.Rigidbody = bullet.AddComponent<Rigidbody>();
+                bullet.AddComponent<MeshCollider>();
+                shot.Weapon = gun;
+                shot.ShotForce = 30;
+                shot.MaxDuration = 2;
+                gun.Bullet = shot;
+                gun.Joint = joint;
+                wpon = gun;
+            }
+            else if (twoHands) wpon = prefab.AddComponent<WponLogic>();
+            else wpon = prefab.AddComponent<SHWponLogic>();
+            if (wpon is WponLogic logic) logic.Joint = joint;
+            wpon.EquipAnimType = ranged ? EquipAnim.Ranged : twoHands ? EquipAnim.TwoHands : EquipAnim.SingleHand_Pan;
+            GameObject hit = new GameObject("Hit") { isAsset = true, layer = LayerManager.Weapon };
+            hit.transform.SetParent(prefab.transform, false);
+            wpon.Colliders = new Collider[] { prefab.AddComponent<MeshCollider>(), hit.AddComponent<MeshCollider>() };
+            AdsWeaponData row = BaseRefDataSingleton<RefAdsWeaponList, AdsWeaponData>.Instance.refList.Find(w => w.Model == model);
+            wpon.HitCount = row != null ? row.HitCount : 5;
+            return prefab;
         }
 
         static readonly int[] boneParents = { -1, 0, 1, 1, 3, 1, 5, 0, 7, 0, 9, 8, 10, 4, 6 };
 
         /// <summary>
         /// A role's model prefab as its file holds it (built once into the blank asset): PlayerCtrl and the behaviour tree on
-        /// the top object, a ragdoll bone per JointName (ConfigurableJoint, Rigidbody, collider) nested as a skeleton, the
+        /// the top object, a ragdoll bone per JointName (ConfigurableJoint, Rigidbody, collider; on the Player layer, grabbable) nested as a skeleton, the
         /// pathing agent on Root, the hand, feet and head contacts, the centre-of-mass and mouth markers.
         /// </summary>
         static GameObject FighterPrefab(string model)
@@ -160,6 +252,8 @@ namespace Player
             {
                 Transform bone = Part(i == 0 ? prefab.transform : bones[boneParents[i]].trans, ((JointName)i).ToString());
                 bones[i] = new JointEntity { trans = bone, Joint = bone.gameObject.AddComponent<ConfigurableJoint>(), Rigid = bone.gameObject.AddComponent<Rigidbody>(), Col = bone.gameObject.AddComponent<MeshCollider>() };
+                bone.gameObject.layer = LayerManager.Player;
+                bone.tag = PlayerStateCheck.CanBeGrabbed;
                 typeof(JointsComponent).GetField(((JointName)i).ToString()).SetValue(joints, bones[i]);
             }
             ctrl.AIPath = joints.Root.trans.gameObject.AddComponent<AIPathComponent>();

@@ -1,7 +1,10 @@
 // Stand-in for Unity's physics API (engine not available here): bodies, colliders and joints keep their
-// values; nothing is simulated, so queries hit nothing. AddForce/AddTorque change the velocity as the
-// ForceMode says. A joint whose breakForce is set to 0 or less breaks (is destroyed) at the end of the frame.
+// values; nothing is simulated (bodies don't move, no contacts are raised). Queries test the enabled colliders
+// of active scene objects by their world boxes (a MeshCollider's mesh bounds, boxed along the world axes; other
+// colliders are points). AddForce/AddTorque change the velocity as the ForceMode says. A joint whose breakForce is set to 0 or less breaks (is destroyed) at the end of the frame.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -39,10 +42,25 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public Collider() { Physics.Add(this); }
+        internal virtual Bounds WorldBounds() => new Bounds(transform.position, Vector3.zero);
     }
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh;
+        internal override Bounds WorldBounds()
+        {
+            if (sharedMesh == null) return base.WorldBounds();
+            Bounds b = sharedMesh.bounds;
+            Vector3 lo = Vector3.one * float.MaxValue, hi = -lo;
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 p = transform.TransformPoint(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) * 2 - 1, (i & 2) - 1, (i & 4) / 2 - 1)));
+                lo = new Vector3(Mathf.Min(lo.x, p.x), Mathf.Min(lo.y, p.y), Mathf.Min(lo.z, p.z));
+                hi = new Vector3(Mathf.Max(hi.x, p.x), Mathf.Max(hi.y, p.y), Mathf.Max(hi.z, p.z));
+            }
+            return new Bounds((lo + hi) * 0.5f, hi - lo);
+        }
     }
 
     /// <summary>Made by the host or a test when it raises OnCollision* messages.</summary>
@@ -63,22 +81,80 @@ namespace UnityEngine
         public Transform transform => collider?.transform;
     }
 
-    /// <summary>Queries hit nothing: no collider shapes are simulated.</summary>
+    /// <summary>
+    /// Queries as Unity answers them, against the colliders' world boxes: a cast doesn't report a collider that holds
+    /// its start (or overlaps its sphere there); the nearest hit comes first.
+    /// </summary>
     public static class Physics
     {
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => false;
+        static readonly List<Collider> colliders = new List<Collider>();
+        static Physics() { Engine.Resetting += colliders.Clear; }
+        internal static void Add(Collider c) => colliders.Add(c);
+
+        static IEnumerable<Collider> Live(int mask)
+        {
+            colliders.RemoveAll(c => c.destroyed);
+            return colliders.Where(c => c.gameObject != null && !c.gameObject.isAsset && c.enabled && c.gameObject.activeInHierarchy && (mask & (1 << c.gameObject.layer)) != 0).ToList();
+        }
+
+        static float[] A(Vector3 v) => new[] { v.x, v.y, v.z };
+
+        /// <summary>The swept sphere (radius r, 0 for a ray) against a box: the box grown by r, met by the ray.</summary>
+        static bool Cast(Collider c, Vector3 origin, float r, Vector3 dir, float maxDistance, out RaycastHit hit)
+        {
+            hit = default;
+            Bounds b = c.WorldBounds();
+            float[] o = A(origin), d = A(dir.normalized), lo = A(b.min - Vector3.one * r), hi = A(b.max + Vector3.one * r);
+            float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                if (Mathf.Abs(d[i]) < 1e-6f)
+                {
+                    if (o[i] < lo[i] || o[i] > hi[i]) return false;
+                    continue;
+                }
+                float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > enter) { enter = t1; axis = i; }
+                exit = Mathf.Min(exit, t2);
+            }
+            if (axis < 0 || enter < 0 || enter > exit || enter > maxDistance) return false;
+            float[] n = new float[3];
+            n[axis] = d[axis] > 0 ? -1 : 1;
+            Vector3 normal = new Vector3(n[0], n[1], n[2]);
+            hit = new RaycastHit { distance = enter, normal = normal, point = origin + dir.normalized * enter - normal * r, collider = c };
+            return true;
+        }
+
+        static RaycastHit[] CastAll(Vector3 origin, float r, Vector3 dir, float maxDistance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (Collider c in Live(layerMask))
+                if (Cast(c, origin, r, dir, maxDistance, out var h)) hits.Add(h);
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
+        static bool First(RaycastHit[] hits, out RaycastHit hitInfo)
+        {
+            hitInfo = hits.FirstOrDefault();
+            return hits.Length > 0;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => CastAll(origin, 0, direction, maxDistance, layerMask).Length > 0;
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            hitInfo = default;
-            return false;
-        }
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => new RaycastHit[0];
+            => First(CastAll(origin, 0, direction, maxDistance, layerMask), out hitInfo);
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask) => CastAll(origin, 0, direction, maxDistance, layerMask);
         public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
-        {
-            hitInfo = default;
-            return false;
-        }
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) => new Collider[0];
+            => First(CastAll(origin, radius, direction, maxDistance, layerMask), out hitInfo);
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+            => Live(layerMask).Where(c =>
+            {
+                Bounds b = c.WorldBounds();
+                Vector3 lo = b.min, hi = b.max;
+                var near = new Vector3(Mathf.Clamp(position.x, lo.x, hi.x), Mathf.Clamp(position.y, lo.y, hi.y), Mathf.Clamp(position.z, lo.z, hi.z));
+                return (near - position).magnitude <= radius;
+            }).ToArray();
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true) { }
     }
 

@@ -25,7 +25,7 @@ public class FightTests
     }
 
     /// <summary>Frames until the condition holds, at most the given seconds of frames (counted in frames: the result pauses game time).</summary>
-    static void Until(Func<bool> done, float seconds)
+    internal static void Until(Func<bool> done, float seconds)
     {
         for (int i = 0; !done(); i++)
         {
@@ -37,7 +37,7 @@ public class FightTests
     /// <summary>A fighter falls through the game's own damage path.</summary>
     static void Kill(PlayerCtrl ctrl, PlayerCtrl by = null) => ctrl.OnDamage(by, 0, ctrl.HP);
 
-    static void UntilFight(GameModeType type) => Until(() => GameModeManager.Instance?.Mode == type && Mode != null, 5);
+    internal static void UntilFight(GameModeType type) => Until(() => GameModeManager.Instance?.Mode == type && Mode != null, 5);
 
     /// <summary>Taps through a game chest's drops in the reward window, then returns.</summary>
     static void OpenTheChestRewards()
