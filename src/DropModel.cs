@@ -7,7 +7,6 @@ using System.Linq;
 [Serializable]
 public class DropData
 {
-    public int Id;
     public int Group;
     public int Weight;
     public string Reward;

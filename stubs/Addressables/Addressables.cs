@@ -23,7 +23,6 @@ namespace UnityEngine.ResourceManagement.ResourceProviders
 {
     public struct SceneInstance
     {
-        public Scene Scene { get; internal set; }
     }
 }
 
@@ -110,7 +109,7 @@ namespace UnityEngine.AddressableAssets
             });
 
         public static AsyncOperationHandle<SceneInstance> LoadSceneAsync(object key, LoadSceneMode loadMode = LoadSceneMode.Single, bool activateOnLoad = true, int priority = 100)
-            => new AsyncOperationHandle<SceneInstance>(() => new SceneInstance { Scene = SceneManager.Load(key.ToString(), loadMode) });
+            => new AsyncOperationHandle<SceneInstance>(() => { SceneManager.Load(key.ToString(), loadMode); return new SceneInstance(); });
 
         /// <summary>Nothing to unload: blank assets stay cached by Resources.</summary>
         public static void Release<TObject>(TObject obj) { }

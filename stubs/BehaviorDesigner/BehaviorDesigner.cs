@@ -10,8 +10,6 @@ namespace BehaviorDesigner.Runtime
     public class SharedVariable
     {
         object value;
-        public string Name { get; set; }
-        public object GetValue() => value;
         public void SetValue(object value) { this.value = value; }
     }
 
@@ -27,7 +25,7 @@ namespace BehaviorDesigner.Runtime
 
         public SharedVariable GetVariable(string name)
         {
-            if (!variables.TryGetValue(name, out var v)) variables[name] = v = new SharedVariable { Name = name };
+            if (!variables.TryGetValue(name, out var v)) variables[name] = v = new SharedVariable();
             return v;
         }
     }
@@ -37,7 +35,7 @@ namespace BehaviorDesigner.Runtime
 
 namespace BehaviorDesigner.Runtime.Tasks
 {
-    public enum TaskStatus { Inactive, Failure, Success, Running }
+    public enum TaskStatus { Failure, Success }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TaskDescriptionAttribute : Attribute { public TaskDescriptionAttribute(string description) { } }
@@ -48,9 +46,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     public abstract class Task
     {
         protected GameObject gameObject;
-        protected Transform transform;
         public virtual void OnAwake() { }
-        public virtual void OnStart() { }
         public virtual TaskStatus OnUpdate() => TaskStatus.Success;
     }
 

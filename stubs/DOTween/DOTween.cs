@@ -150,8 +150,6 @@ namespace DG.Tweening
             }
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
-            => new ValueTween<float>(getter, setter, endValue, duration, Lerp, null);
         public static Tweener To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration)
             => new ValueTween<int>(getter, setter, endValue, duration, (a, b, e) => (int)Math.Round(a + (b - a) * (double)e), null);
         public static Tweener To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)

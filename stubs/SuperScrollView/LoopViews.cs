@@ -139,7 +139,6 @@ namespace SuperScrollView
     [RequireRectTransform]
     public class LoopListViewItem2 : MonoBehaviour
     {
-        public bool IsInitHandlerCalled { get; set; }
     }
 
     [RequireRectTransform]

@@ -11,8 +11,6 @@ namespace UnityEngine.Events
         [NonSerialized] readonly List<TAction> listeners = new List<TAction>();
 
         public void AddListener(TAction call) => listeners.Add(call);
-        public void RemoveListener(TAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
 
         protected void Raise(Action<TAction> call)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's Canvas, CanvasGroup, RectTransformUtility and the text layout enums (engine not
-// available here). Nothing is drawn: a canvas keeps its settings, a group its alpha and switches.
+// available here). Nothing is drawn: a canvas keeps its settings, a group its alpha and switch.
 namespace UnityEngine
 {
     [RequireRectTransform]
@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         public float alpha = 1f;
         public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     public static class RectTransformUtility
@@ -28,6 +27,6 @@ namespace UnityEngine
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum HorizontalWrapMode { Wrap }
     public enum VerticalWrapMode { Truncate, Overflow }
 }

@@ -13,13 +13,10 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => inFixedStep ? fixedDeltaTime : scaledDelta;
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame()
@@ -97,15 +94,9 @@ namespace UnityEngine
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string version => "1.0.0";
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static string persistentDataPath => System.IO.Directory.GetCurrentDirectory();
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Chinese;
         static readonly Dictionary<LogType, StackTraceLogType> stackTrace = new Dictionary<LogType, StackTraceLogType>();
         public static void SetStackTraceLogType(LogType logType, StackTraceLogType type) => stackTrace[logType] = type;
-        public static StackTraceLogType GetStackTraceLogType(LogType logType) => stackTrace.TryGetValue(logType, out var t) ? t : StackTraceLogType.ScriptOnly;
-        public static void Quit() { }
-        public static void OpenURL(string url) { }
     }
 
     public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
@@ -123,7 +114,6 @@ namespace UnityEngine
         public static int height => 1920;
         public static Rect safeArea => new Rect(0, 0, width, height);
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-        public static float dpi => 440;
     }
 
     public static class SystemInfo
@@ -131,7 +121,6 @@ namespace UnityEngine
         /// <summary>Megabytes of memory of the device.</summary>
         public static int systemMemorySize => 4096;
         public static string deviceUniqueIdentifier => "standin-device";
-        public static string deviceModel => "Stand-in";
     }
 
     public struct LayerMask

@@ -99,7 +99,6 @@ namespace UnityEngine
             if (c == null && placeholder && CanAdd(type)) c = AddComponent(type);
             return c;
         }
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = (T)(object)GetComponentNoAdd(typeof(T)); return component != null; }
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public Component[] GetComponents(Type type) => components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
@@ -154,7 +153,6 @@ namespace UnityEngine
             }
             return Engine.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) => Engine.AllObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy);
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -8,8 +8,6 @@ namespace UnityEngine
         public float m20, m21, m22, m23;
         public float m30, m31, m32, m33;
 
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
         public static Vector4 operator *(Matrix4x4 m, Vector4 v)
         {
             return new Vector4(

@@ -174,7 +174,7 @@ namespace UnityEngine
     }
     public class FixedJoint : Joint { }
 
-    public enum ConfigurableJointMotion { Locked, Limited, Free }
+    public enum ConfigurableJointMotion { Locked, Free }
 
     [Serializable]
     public struct JointDrive

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     public class Camera : Behaviour
     {
@@ -183,9 +183,7 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => props[name] = value;
         public Color GetColor(string name) => Get<Color>(name);
         public void SetFloat(string name, float value) => props[name] = value;
-        public float GetFloat(string name) => Get<float>(name);
         public void SetVector(string name, Vector4 value) => props[name] = value;
-        public Vector4 GetVector(string name) => Get<Vector4>(name);
         public Vector2 mainTextureOffset { get => Get<Vector2>("_MainTex_Offset"); set => props["_MainTex_Offset"] = value; }
     }
 

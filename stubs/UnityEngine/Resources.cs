@@ -157,7 +157,6 @@ namespace UnityEngine
             return request;
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation().Queue(null);
         internal static void Clear() => cache.Clear();
     }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get; }
         internal Scene(int handle, string name, int buildIndex) { this.handle = handle; this.name = name; this.buildIndex = buildIndex; }
         public bool IsValid() => handle != 0;
-        public bool isLoaded => SceneManager.loaded.Contains(this);
         public GameObject[] GetRootGameObjects() { int h = this.handle; return Engine.Roots().Where(g => g.sceneRef.handle == h).ToArray(); }
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
@@ -45,15 +44,11 @@ namespace UnityEngine.SceneManagement
         public static string[] BuildScenes = new string[0];
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
 
         public static int sceneCount => loaded.Count;
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => loaded[index];
-        public static Scene GetSceneByName(string name) => loaded.FirstOrDefault(s => s.name == name);
-        public static bool SetActiveScene(Scene scene) { active = scene; return true; }
 
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => Load(sceneName, mode);
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Load(BuildScenes[sceneBuildIndex], mode);
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => new AsyncOperation().Queue(() => Load(sceneName, mode));
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(BuildScenes[sceneBuildIndex], mode);
@@ -79,15 +74,12 @@ namespace UnityEngine.SceneManagement
             return scene;
         }
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => new AsyncOperation().Queue(() => Unload(scene));
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
 
         static void Unload(Scene scene)
         {
             Engine.UnloadScene(scene);
             loaded.Remove(scene);
             if (active == scene) active = loaded.FirstOrDefault();
-            sceneUnloaded?.Invoke(scene);
         }
 
         internal static void Reset()
@@ -95,7 +87,6 @@ namespace UnityEngine.SceneManagement
             loaded.Clear();
             active = default;
             sceneLoaded = null;
-            sceneUnloaded = null;
         }
     }
 }

@@ -167,7 +167,6 @@ namespace UnityEngine
             JsonConvert.PopulateObject(json, obj, Serializer.UnityJson);
             return obj;
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, Serializer.UnityJson);
     }
 
     /// <summary>
@@ -199,7 +198,6 @@ namespace UnityEngine
         public static void SetInt(string key, int value) => prefs[key] = value;
         public static void SetFloat(string key, float value) => prefs[key] = value;
         public static void SetString(string key, string value) => prefs[key] = value;
-        public static bool HasKey(string key) => prefs.ContainsKey(key);
         public static void DeleteKey(string key) => prefs.Remove(key);
         public static void DeleteAll() => prefs.Clear();
     }
