@@ -62,7 +62,9 @@ public class GameModeScore : GameModeBasic
         if (ctrl == mainPlayer)
         {
             ctrl.Name = BasePrefData<PlayerRank>.Instance.Name;
-            attrs = SingletonManager.Ins.GetPlayerAttrs();
+            // A trial role picked before the match stands in for the player's role in this match only.
+            attrs = SingletonManager.Ins.GetPlayerAttrs(SingletonManager.Ins.MainPlayerRole);
+            SingletonManager.Ins.MainPlayerRole = 0;
             GameModeManager.Instance.GoldMultiple = GetAttr(attrs, AttrType.GoldPer, 0);
             // The equipped weapons, in slot order.
             ctrl.Weapons = BasePrefData<PlayerEquip>.Instance.Weapons.Where(uid => !string.IsNullOrEmpty(uid))

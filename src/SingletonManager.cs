@@ -274,8 +274,8 @@ public class SingletonManager : MonoBehaviour
 #endif
     }
 
-    public List<PlayerBag.Attr> GetPlayerAttrs() {
-        RoleData role = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.Get(BasePrefData<PlayerRole>.Instance.Current);
+    public List<PlayerBag.Attr> GetPlayerAttrs(int trialRole = 0) {
+        RoleData role = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.Get(trialRole != 0 ? trialRole : BasePrefData<PlayerRole>.Instance.Current);
 
         List<PlayerBag.Attr> attrs = role.GetAttrs();
         PlayerRole.Info info = BasePrefData<PlayerRole>.Instance.Get(BasePrefData<PlayerRole>.Instance.Current);
@@ -291,7 +291,8 @@ public class SingletonManager : MonoBehaviour
             attrs.Add(new PlayerBag.Attr() { Id = relic.TypeInt, Val = item.GetValue(relic) });
         }
 
-        PlayerBag.Attr main = role.GetMainAttr(info.Quality);
+        // A trial role is at the quality its card shows (1).
+        PlayerBag.Attr main = role.GetMainAttr(trialRole != 0 ? 1 : info.Quality);
         if (main != null) attrs.Add(main);
 
         attrs.AddRange(BaseWndSingleton<WndAdBuffConfirmation, WndAdConfirmationMono>.Instance.Data);

@@ -15,6 +15,8 @@ namespace Player
         public static int Main(string[] args)
         {
             PlayerPrefs.Load("PlayerPrefs.json");
+            // Unity seeds its Random anew at each launch.
+            UnityEngine.Random.InitState(Environment.TickCount);
             Host.Boot(args.Contains("--idle"));
             string line;
             while ((line = Console.ReadLine()) != null)

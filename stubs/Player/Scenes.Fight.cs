@@ -130,6 +130,12 @@ namespace Player
                     cannon.GameTime = 90;
                     cannon.PointCount = 4;
                     cannon.GetPathPoints();
+                    // The cannon's values (invented: no scene file gives them): it turns, fires every 2 to 4 s and reloads in 1 s.
+                    cannon.Cannon.RotationSpeed = 60;
+                    cannon.Cannon.BulletSpeed = 10;
+                    cannon.Cannon.FiringIntervalMin = 2;
+                    cannon.Cannon.FiringIntervalMax = 4;
+                    cannon.Cannon.ReloadTime = 1;
                     break;
                 case Config_Fan fan:
                     fan.FanInterval = 10;

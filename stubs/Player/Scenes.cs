@@ -19,9 +19,10 @@ namespace Player
         /// <summary>Each root: its component types joined by '+' (the object is named after the first).</summary>
         static readonly Dictionary<string, string[]> roots = new Dictionary<string, string[]>
         {
-            // The services that the fight uses too sit on SingletonManager's object, which it keeps across scenes.
-            ["MainUI"] = new[] { "SingletonManager+AdsManager+EventReportManager+UnityIAPManeger+GamePool+MgrUIText", "LoadingCanvas",
-                "MgrMusic", "TimerDriver", "MgrMainUI", "EventSystem" },
+            // The services that the fight uses too, and the timers' driver, sit on SingletonManager's object, which it keeps
+            // across scenes (a later copy destroys itself, so no service or driver doubles).
+            ["MainUI"] = new[] { "SingletonManager+AdsManager+EventReportManager+UnityIAPManeger+GamePool+MgrUIText+TimerDriver", "LoadingCanvas",
+                "MgrMusic", "MgrMainUI", "EventSystem" },
             ["Fight"] = new[] { "FightUIMgr+Canvas", "HpUIRoot", "JoystickManager", "GameCamera+Camera" },
             // The maps (Scenes.Fight.cs): the mode manager with the map's config, the fighters' list and the path graph.
             ["T14"] = Map("Config_Bridge"), ["Guide"] = Map("Config_Guide"), ["WponGuide"] = Map("Config_Guide"),

@@ -132,8 +132,19 @@ public class FightTests
         UntilFight(GameModeType.Score);
         Until(() => Shown(Result + "btnClose"), 200);
         Assert.Equal(8, Data.HandGuideLevel);
+        int trialAttack = Player.DamageHand;
         Host.Click(Result + "btnClose");
         Until(() => Shown(Guide + "itemGameChest(Clone)"), 3);
+
+        // The trial role held for that fight only: the next one has the own role's main attribute (Attack) again,
+        // and after the return to the lobby its clock still counts a second a second.
+        SingletonManager.Ins.LoadGameScene();
+        UntilFight(GameModeType.Score);
+        Until(() => Mode.ModeState1 == GameModeBase.ModeState.Start, 10);
+        RoleData own = BaseRefDataSingleton<RefRoleList, RoleData>.Instance.Get(BasePrefData<PlayerRole>.Instance.Current);
+        Assert.Equal(own.GetMainAttr(1).Val, Player.DamageHand - trialAttack);
+        Host.Wait(5.1f);
+        Assert.Equal("02:55", TestGame.Text(Ui + "console/goScored/txtCountdown"));
         TestGame.AssertNoErrors();
     }
 
@@ -431,7 +442,10 @@ public class FightTests
     {
         BattleOn("L_Cannon", 1, 3);
         const string CountDown = Ui + "countDown/ModeTimeTxt";
+        Cannon cannon = ((Config_Cannon)((GameModeBasic)Mode).MapConfig).Cannon;
+        Cannonball loaded = cannon.GetComponentsInChildren<Cannonball>(true).Single(b => b != cannon.Bullet);
         FightFor(73);
+        Assert.True(loaded == null, "the cannon fired its ball, which flew its distance and burst");
         Assert.False(Shown(CountDown));
         FightFor(1);
         Assert.Equal("10", TestGame.Text(CountDown));
