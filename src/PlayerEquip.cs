@@ -203,12 +203,12 @@ public class PlayerEquip : BasePrefData<PlayerEquip>
     {
         base.OnLoad();
         // Version 0 equip positions are rebuilt from the item type; this reads the migrated bag
-        // ids, so PlayerBag must load first, and a uid missing from the bag throws.
+        // ids (loading the bag if needed), and a uid missing from the bag throws.
         if(Version == 0)
         {
             foreach (var item in Data)
             {
-                var json = PlayerBag.instance.Get(item.Uid);
+                var json = BasePrefData<PlayerBag>.Instance.Get(item.Uid);
                 if(json.Id > 110000)
                 {
                     var itemData = BaseRefDataSingleton<RefItemList, ItemData>.Instance.Get(json.Id);

@@ -323,7 +323,7 @@ public class WndItemAdsGift : MonoBehaviour
         }
 
         goTipFree.SetVisible(Count.Value < MaxCount && !canAdCool);
-        CommonFunction.SetTxt(txtTipFree, MaxCount - Count.Value);
+        CommonFunction.SetTxt(txtTipFree, (MaxCount - Count.Value).ToString());
 
         // Items without a paid button have no goBtnOpen and always keep the ad button visible.
         if (goBtnOpen != null && MaxCount == Count.Value)

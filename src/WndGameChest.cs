@@ -64,6 +64,7 @@ public class WndGameChest : BaseWndSingleton<WndGameChest, WndGameChestMono>
 			bool unlockAble = BasePrefData<PlayerBag>.Instance.CanUnlockChest(Item.Uid);
 			mono.btnCountdown.SetActive(unlockAble);
 			mono.btnLock.SetActive(!unlockAble);
+			mono.goCountdowning.SetActive(false);
 			if (unlockAble)
 			{
 				mono.txtCountdown.SetTxt(2287);
@@ -176,6 +177,7 @@ public class WndGameChest : BaseWndSingleton<WndGameChest, WndGameChestMono>
 		mono.btnLock.SetActive(false);
 		mono.btnCountdown.SetActive(false);
 		mono.goCountdowning.SetActive(false);
+		mono.btnOpen.SetActive(false);
 		OnOpen();
 	}
 }

@@ -55,6 +55,7 @@ public class WndRole : BaseWndSingleton<WndRole, WndRoleMono>
         mono.goDiamondUpgrade.SetClickEvent(UpgradeOnClick, 1);
         mono.btnSwitch.SetClickEvent(SwitchOnClick);
         mono.btnUnlock.SetClickEvent(UnlockOnClick);
+        mono.btnBag.SetClickEvent(BaseWndSingleton<WndBag, WndBagMono>.Instance.OnOpen);
 
         mono.btnDetail.SetClickEvent(() =>
         {

@@ -56,6 +56,7 @@ public class ChestTests
 
         Host.Click(Slot + "(Clone)");
         Assert.True(Shown(Details + "btnLock"));
+        Assert.False(Shown(Details + "goCountdowning"));
         Assert.Equal("未解锁", TestGame.Text(Details + "txtLock"));
         Assert.False(Shown(Details + "btnCountdown"));
         Assert.Equal(2, Bag.ChestData.Count);
@@ -70,6 +71,7 @@ public class ChestTests
         Assert.Equal("开启", TestGame.Text(Slot + "/goChest/goOpen/txtOpen"));
         Host.Click(Slot);
         Assert.Empty(Bag.ChestData);
+        Assert.Equal(1, BasePrefData<DailyTaskData>.Instance.Data.Find(t => t.Id == 4002).Num);
         RevealAll(1);
         Assert.Equal("剩余2个", TestGame.Text(Reward + "txtGameChestCount"));
         Assert.Equal("金币", TestGame.Text(Reward + "wndItem/txtName"));

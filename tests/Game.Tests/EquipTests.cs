@@ -160,7 +160,7 @@ public class EquipTests
     public void BagWindowListsEveryItemAndOpensDetails()
     {
         Boot(1000, new[] { ("s1", 1001), ("w1", 110002) }, "w1");
-        WndBag.Instance.OnOpen();
+        Host.Click("MgrMainUI/scrollPanel/gridPanel/wndRoleMono/btnBag");
         Host.Step(1);
         Assert.Equal(new[] { 1001, 110002 }, Shown("MgrMainUI/wndBagMono/gridView"));
         RoleTests.ClickItem("MgrMainUI/wndBagMono/gridView", 1);
@@ -169,6 +169,19 @@ public class EquipTests
         Host.Click(Detail + "btnClose");
         Host.Step(1);
         Assert.True(RoleTests.Shown("MgrMainUI/wndBagMono"));
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void OldSaveBootsWithItsGearMovedToItsSlot()
+    {
+        TestGame.Boot(prepare: () =>
+        {
+            RoleTests.Saved();
+            PlayerPrefs.SetString("PlayerBag", "{\"Data\":[{\"Uid\":\"h1\",\"Id\":20003,\"Num\":1}]}");
+            PlayerPrefs.SetString("PlayerEquip", "{\"Data\":[{\"Pos\":3,\"Uid\":\"h1\"}]}");
+        });
+        Assert.Equal(1, Worn.GetPos("h1"));
         TestGame.AssertNoErrors();
     }
 }

@@ -266,7 +266,7 @@ public class LobbyTests
         Assert.Equal(10, Player.Diamond);
         Assert.True(row.goRecved.activeSelf);
 
-        MgrTask.Record(MgrTask.TaskType.OpenChest, null, 2);
+        MgrTask.Record(MgrTask.TaskType.OpenGameChest, null, 2);
         MgrTask.Record(MgrTask.TaskType.GetBuff, "", 3);
         MgrTask.Record(MgrTask.TaskType.WatchAd);
         Assert.False(Shown(Task + "btnReward"));

@@ -107,6 +107,7 @@ public class ShopTests
         Assert.True(Shown(RedDot));
         Assert.True(Shown(Shop + "Gift2/adsSkinCoin/goCountDownMask"));
         Assert.Equal("今日次数已达上限", TestGame.Text(Shop + "Gift2/adsSkinCoin/txtCountDown"));
+        Assert.Equal("1", TestGame.Text(Shop + "Gift/adsDiamond/txtTipFree"));
 
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
         Host.Wait(1);
@@ -127,6 +128,7 @@ public class ShopTests
         Host.Click(Shop + "GameChest/gameChestTipDiamond");
         Assert.Equal("荣耀宝箱", TestGame.Text("MgrMainUI/WndGameChestMono/txtChest"));
         Assert.False(Shown("MgrMainUI/WndGameChestMono/btnShopOpen1"));
+        Assert.False(Shown("MgrMainUI/WndGameChestMono/btnOpen"));
         Host.Click("MgrMainUI/WndGameChestMono/btnShopOpen2");
         Assert.False(Shown("MgrMainUI/WndGameChestMono"));
         Assert.Equal(200, Player.Diamond);
