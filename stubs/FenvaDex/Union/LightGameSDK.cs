@@ -1,11 +1,13 @@
 // Stand-in for the publisher's LightGame SDK (FenvaDex.Union): start-up, config, sensitive-word check, push service.
 // Init tells every registered ILGSdkInitCallback OnInitSuccess; a callback added after Init is told at once.
+// VerifySensitiveWords rejects a text holding a word of builtInWords, a short list of invented words (no real list).
 // Test switches (nothing in a normal run sets them):
 //   LightGameSDK.TestAdsAvailable = true  -> LoadRewardVideoAd delivers a loaded ad that rewards when shown
 //                                            (default false: every load fails, no ad ever rewards).
-//   LightGameSDK.RejectedWords.Add("w")   -> VerifySensitiveWords rejects any text containing "w" (default empty).
+//   LightGameSDK.RejectedWords.Add("w")   -> VerifySensitiveWords rejects any text containing "w" (besides builtInWords).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace FenvaDex.Union
 {
@@ -13,6 +15,7 @@ namespace FenvaDex.Union
     {
         public static bool TestAdsAvailable;
         public static readonly List<string> RejectedWords = new List<string>();
+        static readonly string[] builtInWords = { "禁词", "badword" };
         public static LightGameConfig Config { get; private set; }
 
         static bool inited;
@@ -35,7 +38,7 @@ namespace FenvaDex.Union
 
         public static void VerifySensitiveWords(string text, Action<SensitiveWordsEnum> callback)
         {
-            bool rejected = text != null && RejectedWords.Exists(w => !string.IsNullOrEmpty(w) && text.Contains(w));
+            bool rejected = text != null && RejectedWords.Concat(builtInWords).Any(w => !string.IsNullOrEmpty(w) && text.Contains(w));
             callback(rejected ? SensitiveWordsEnum.REJIECT : SensitiveWordsEnum.PASS);
         }
 
