@@ -176,8 +176,8 @@ namespace Player
                 cfg.Behaviors = Enumerable.Range(1, cfg.MaxAILevel).Select(i => (ExternalBehavior)Resources.Blank(typeof(ExternalBehavior), "AI_" + i)).ToArray();
         }
 
-        /// <summary>The weapons that lie about on a score map: a one-hand, a two-hand and a ranged one.</summary>
-        static readonly string[] MapWeapons = { "Wpon_Pan", "Wpon_Hammer", "Wpon_Gun" };
+        /// <summary>The weapons that lie about on a score map: a one-hand, a two-hand and a ranged one, the finger and the spring gun.</summary>
+        static readonly string[] MapWeapons = { "Wpon_Pan", "Wpon_Hammer", "Wpon_Gun", "Wpon_Finger", "Wpon_SpringGun" };
 
         /// <summary>The map's ground: a collider on the Ground layer, its top at the object's height.</summary>
         static void Floor(Transform ground, float size)
@@ -188,8 +188,9 @@ namespace Player
 
         /// <summary>
         /// A weapon's prefab as its file holds it (built once into the blank asset): the weapon script with its hold (by the
-        /// model: the long ones in two hands, the gun ranged with a bullet), a body, the joint to the hand, the ground and hit
-        /// colliders on the Weapon layer, and its hits (the trial-weapon table's count).
+        /// model: the long ones in two hands, the finger in a finger hold, the gun ranged with a bullet, the spring gun ranged with
+        /// its bullet a part on a link), a body, the joint to the hand, the ground and hit colliders on the Weapon layer, and its
+        /// hits (the trial-weapon table's count).
         /// </summary>
         static GameObject WeaponPrefab(string model)
         {
@@ -199,9 +200,24 @@ namespace Player
             prefab.layer = LayerManager.Weapon;
             prefab.AddComponent<Rigidbody>();
             ConfigurableJoint joint = prefab.AddComponent<ConfigurableJoint>();
-            bool ranged = model == "Wpon_Gun", twoHands = model == "Wpon_Hammer" || model == "Wpon_Bat" || model == "Wpon_Broom";
+            bool spring = model == "Wpon_SpringGun", ranged = spring || model == "Wpon_Gun", finger = model == "Wpon_Finger";
+            bool twoHands = model == "Wpon_Hammer" || model == "Wpon_Bat" || model == "Wpon_Broom";
             WponLogicBase wpon;
-            if (ranged)
+            if (spring)
+            {
+                var gun = prefab.AddComponent<RangedWpon_SpringGun>();
+                GameObject bullet = new GameObject("Bullet") { isAsset = true, layer = LayerManager.Weapon };
+                GameObject link = new GameObject("Link") { isAsset = true, layer = LayerManager.Weapon };
+                bullet.transform.SetParent(prefab.transform, false);
+                link.transform.SetParent(prefab.transform, false);
+                gun.Bullet = bullet.AddComponent<Bullet_SpringGun>();
+                gun.Bullet.Weapon = gun;
+                gun.ColliderBullet = bullet.AddComponent<MeshCollider>();
+                gun.ColliderLink = link.AddComponent<MeshCollider>();
+                gun.Joint = joint;
+                wpon = gun;
+            }
+            else if (ranged)
             {
                 var gun = prefab.AddComponent<RangedWponLogic>();
                 GameObject bullet = new GameObject("Bullet") { isAsset = true, layer = LayerManager.Weapon };
@@ -218,12 +234,14 @@ namespace Player
                 wpon = gun;
             }
             else if (twoHands) wpon = prefab.AddComponent<WponLogic>();
+            else if (finger) wpon = prefab.AddComponent<SHWponLogic_Finger>();
             else wpon = prefab.AddComponent<SHWponLogic>();
             if (wpon is WponLogic logic) logic.Joint = joint;
-            wpon.EquipAnimType = ranged ? EquipAnim.Ranged : twoHands ? EquipAnim.TwoHands : EquipAnim.SingleHand_Pan;
+            wpon.EquipAnimType = ranged ? EquipAnim.Ranged : twoHands ? EquipAnim.TwoHands : finger ? EquipAnim.SingleHand_Finger : EquipAnim.SingleHand_Pan;
             GameObject hit = new GameObject("Hit") { isAsset = true, layer = LayerManager.Weapon };
             hit.transform.SetParent(prefab.transform, false);
             wpon.Colliders = new Collider[] { prefab.AddComponent<MeshCollider>(), hit.AddComponent<MeshCollider>() };
+            if (wpon is RangedWpon_SpringGun springGun) springGun.ColliderBody = wpon.Colliders[1];
             AdsWeaponData row = BaseRefDataSingleton<RefAdsWeaponList, AdsWeaponData>.Instance.refList.Find(w => w.Model == model);
             wpon.HitCount = row != null ? row.HitCount : 5;
             return prefab;

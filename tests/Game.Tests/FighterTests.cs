@@ -319,6 +319,39 @@ public class FighterTests
         BulletBase bullet = UnityEngine.Object.FindObjectsOfType<BulletBase>().Single(b => b.name == "Bullet(Clone)");
         Touch(bullet, enemy);
         Assert.Equal(Mathf.Max(0, hp - Player.DamageHand - Player.DamageWeapon), enemy.HP);
+
+        // The finger weapon swings through its own attack states.
+        Host.Wait(2);
+        WponLogicBase finger = MapWeapon("Wpon_Finger");
+        Touch(finger, Player);
+        Assert.Same(finger, Player.CurWpon);
+        Host.Wait(0.3f);
+        Assert.Equal("SHWponIdle_Finger", Player.AnimatorComp.CurState);
+        enemy = Standing();
+        hp = enemy.HP;
+        Swing(enemy, finger);
+        Assert.Equal("SHWponAtk_Finger", Player.AnimatorComp.CurState);
+        Assert.Equal(Mathf.Max(0, hp - Player.DamageHand - Player.DamageWeapon), enemy.HP);
+        Assert.Equal(finger.HitCount - 1, finger.RemainHitCount);
+
+        // The spring gun punches its bullet out, the bullet turns back at whom it meets, and the use counts once it is back.
+        Host.Wait(2);
+        var spring = (RangedWpon_SpringGun)MapWeapon("Wpon_SpringGun");
+        Touch(spring, Player);
+        Host.Wait(0.3f);
+        enemy = Standing();
+        hp = enemy.HP;
+        Close(enemy, 4);
+        Host.Click(Joy + "FightCommonBtn");
+        Host.Step(10);
+        Assert.True(spring.Bullet.transform.localPosition.z > 0.5f);
+        Assert.False(spring.CanMove);
+        Touch(spring.Bullet, enemy);
+        Assert.Equal(Mathf.Max(0, hp - Player.DamageHand - Player.DamageWeapon), enemy.HP);
+        Assert.Equal(spring.HitCount, spring.RemainHitCount);
+        FightTests.Until(() => spring.CanMove, 3);
+        Assert.True(spring.Bullet.transform.localPosition.magnitude < 0.01f);
+        Assert.Equal(spring.HitCount - 1, spring.RemainHitCount);
         TestGame.AssertNoErrors();
     }
 
