@@ -18,18 +18,20 @@ namespace Player
             var counter = Item<FitnessItem_Fixed>(gym, "Counter", "Counter", FitnessType.Fixed, -4, -6, "");
             var barbell = Item<FitnessItem_Barbell>(gym, "Barbell", "PC1", FitnessType.Barbell, 4, 2, "Lift");
             var sandBag = Item<FitnessItem>(gym, "SandBag", "Desk1", FitnessType.SandBag, -4, 2, "Punch|Kick");
+            var treadmill = Item<FitnessItem>(gym, "Treadmill", "PC2", FitnessType.Treadmill, 8, 9, "Run");
+            var vending = Item<FitnessItem>(gym, "VendingMachine", "Snacks", FitnessType.VendingMachine, -8, 9, "");
             var drinks = Item<FitnessItem_Other>(gym, "Drinks", "Drinks", FitnessType.Drink, 0, 6, "Drink");
             drinks.SeatBackup = Children<Transform>(drinks.transform, "Seat1", "Seat2");
             At(drinks.SeatBackup[0], -1, -1); At(drinks.SeatBackup[1], 1, -1);
             At(barbell.PutPoint, 0, 1);
-            gym.FitnessList = new List<FitnessItemBase> { counter, barbell, sandBag, drinks };
+            gym.FitnessList = new List<FitnessItemBase> { counter, barbell, sandBag, treadmill, vending, drinks };
 
             // The waiting lines, one per order type, each in front of its equipment.
             gym.SandBagOrderList = Line(gym, "SandBagOrderList", FitnessType.SandBag, -4, -1, sandBag);
             gym.DumbbellOrderList = Line(gym, "DumbbellOrderList", FitnessType.Barbell, 4, -1, barbell);
             gym.DrinkOrderList = Line(gym, "DrinkOrderList", FitnessType.Drink, 0, 3, drinks);
-            gym.TreadmillOrderList = Line(gym, "TreadmillOrderList", FitnessType.Treadmill, 8, 6);
-            gym.LokerRoomOrderList = Line(gym, "LokerRoomOrderList", FitnessType.VendingMachine, -8, 6);
+            gym.TreadmillOrderList = Line(gym, "TreadmillOrderList", FitnessType.Treadmill, 8, 6, treadmill);
+            gym.LokerRoomOrderList = Line(gym, "LokerRoomOrderList", FitnessType.VendingMachine, -8, 6, vending);
 
             // The visitor model (loaded once a run): its path agent sits on the visitor's own object.
             var donkey = Resources.Load<GameObject>("Fit_Donkey");
