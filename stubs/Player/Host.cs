@@ -161,7 +161,7 @@ namespace Player
 
         public static void Key(string name) => Input.Press((KeyCode)Enum.Parse(typeof(KeyCode), name, true));
 
-        /// <summary>The active hierarchy under PATH (or every root): names, and each text, toggle state and sprite name.</summary>
+        /// <summary>The active hierarchy under PATH (or every root): names, and each text (input fields' too), toggle state and sprite name.</summary>
         public static string Tree(string path = null)
         {
             var sb = new StringBuilder();
@@ -179,6 +179,8 @@ namespace Player
                 {
                     case Text t: sb.Append(" \"").Append(t.text).Append('"'); break;
                     case TMP_Text t: sb.Append(" \"").Append(t.text).Append('"'); break;
+                    case InputField f: sb.Append(" \"").Append(f.text).Append('"'); break;
+                    case TMP_InputField f: sb.Append(" \"").Append(f.text).Append('"'); break;
                     case UnityEngine.UI.Toggle t: sb.Append(t.isOn ? " [on]" : " [off]"); break;
                     case Image i when i.sprite != null: sb.Append(" <").Append(i.sprite.name).Append('>'); break;
                 }
@@ -188,9 +190,10 @@ namespace Player
                 if (child.gameObject.activeSelf) Print(child.gameObject, depth + 1, sb);
         }
 
-        /// <summary>What the player does at quit: OnApplicationQuit, then PlayerPrefs written.</summary>
+        /// <summary>What the player does at quit: the app goes to the background (OnApplicationPause(true)), then OnApplicationQuit, then PlayerPrefs written.</summary>
         public static void Quit()
         {
+            Engine.Broadcast("OnApplicationPause", true);
             Engine.Broadcast("OnApplicationQuit");
             PlayerPrefs.Save();
         }
