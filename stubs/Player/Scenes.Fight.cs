@@ -39,9 +39,15 @@ namespace Player
             Nest(pick.goDesc.transform, pick.txtDesc);
             Nest(pick.goRole.transform, pick.txtRoleName, pick.txtRoleAttr);
             pick.gameObject.SetActive(false);
-            // The chest window's countdown button holds its two texts (the tutorial writes the unlock time into the second).
+            // The chest window's buttons and countdown hold their texts (the tutorial writes the unlock time into the countdown button's second).
             WndGameChestMono chest = Root<MgrMainUI>().WndGameChestMono;
             Nest(chest.btnCountdown.transform, chest.txtCountdown, chest.txtCountdown2);
+            Nest(chest.btnAdOpen.transform, chest.txtAdOpen);
+            Nest(chest.goCountdowning.transform, chest.txtCountdowning);
+            Nest(chest.btnLock.transform, chest.txtLock);
+            Nest(chest.btnOpen.transform, chest.txtOpen);
+            Nest(chest.btnShopOpen1.transform, chest.txtShopOpen1);
+            Nest(chest.btnShopOpen2.transform, chest.txtShopOpen2);
 
             // The equip slots are images (the weapon-upgrade tutorial makes its copy of a slot catch the tap).
             foreach (Transform grid in new[] { Root<MgrMainUI>().WndEquipMono.gridEquips, Root<MgrMainUI>().WndEquipMono.gridWeapons })

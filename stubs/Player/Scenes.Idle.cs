@@ -16,8 +16,7 @@ namespace Player
             // The system window's two tabs share a toggle group (one on at a time), the decorations' tab first.
             var system = ui.idle.WndIdleSystemMono;
             system.toggleDecorate.isOn = true;
-            system.toggleDecorate.onValueChanged.AddListener(on => { if (on) system.toggleTrain.isOn = false; });
-            system.toggleTrain.onValueChanged.AddListener(on => { if (on) system.toggleDecorate.isOn = false; });
+            Grouped(system.toggleDecorate, system.toggleTrain);
             // Its item views: a row per decoration type holding that type's cards, and a card per training.
             GameObject row = system.loopView.ItemPrefabDataList[0].mItemPrefab;
             Card(row.GetComponent<WndItemDecGroupMono>().listView.ItemPrefabDataList[0].mItemPrefab);
@@ -37,8 +36,8 @@ namespace Player
             Into(details.btnAdDeliver, details.txtAdDeliver);
             Into(details.goPurchased, details.txtPurchased);
 
-            // The pop-up windows are closed until opened.
-            foreach (BaseMono wnd in new BaseMono[] { system, details, ui.idle.WndIdleTutorialMono, ui.idle.WndIdleAwardMono })
+            // The pop-up windows are closed until opened, and the idle tab until the pager shows it in idle mode.
+            foreach (BaseMono wnd in new BaseMono[] { tab, system, details, ui.idle.WndIdleTutorialMono, ui.idle.WndIdleAwardMono })
                 wnd.gameObject.SetActive(false);
         }
 

@@ -15,12 +15,32 @@ namespace Player
             main.goRankReward.transform.SetParent(Engine.AddPlaceholderChild<Image>(main.transform, "rankReward").transform, false);
             // One star image per star of a level (PlayerRank.StarMax).
             Children<Image>(main.goRankStar, "Star1", "Star2", "Star3", "Star4", "Star5");
+            // Each label, badge and red dot sits in the object that the code shows and hides.
+            Nest(main.goExp.transform, main.txtLv, main.txtExp, main.imgExp);
+            Nest(main.goSkinCoin.transform, main.txtSkinCoin);
+            Nest(main.btnDailyBonus.transform, main.goDailyBonusRedPoint);
+            Nest(main.btnDailyGift.transform, main.goDailyGiftRedPoint);
+            Nest(main.btnTimeBonus.transform, main.goTimeBonusRedPoint);
+            Nest(main.btnDailyTask.transform, main.goDailyTaskRedPoint);
+            Nest(main.goRankReward.transform, main.txtRankReward, main.imgReward, main.goLockToolTip, main.txtNewReward, main.goRankRewardRedPoint);
+            Nest(main.goRankRewardRedPoint.transform, main.txtRankRewardRedPoint);
+            Nest(main.goRankEmpty.transform, main.txtRankEmpty);
+            Nest(main.goGameChestTip.transform, main.txtGameChestTip);
+            Nest(main.goRankingAni.transform, main.txtRankingTitle, main.txtRanking, main.imgRanking);
             // The tab bar's first button is the template itself, laid out in the bar with its copies.
             ui.scrollPanel.goItem.transform.SetParent(ui.scrollPanel.tranItemGrid, false);
+            ScrollButton tabButton = ui.scrollPanel.goItem.GetComponent<ScrollButton>();
+            Nest(tabButton.imgRedDot.transform, tabButton.txtRedDot);
             // The task row the daily task list copies.
             ui.wndDailyTaskMono.wndItem.transform.SetParent(ui.wndDailyTaskMono.scrollRect.content, false);
+            // The settings' language toggles share a ToggleGroup; the hidden restore row holds its label.
+            WndNewSettingMono setting = ui.wndNewSettingMono;
+            Grouped(setting.objToggleChinese, setting.objToggleEnglish, setting.objToggleChinese2);
+            Nest(setting.goResotre.transform, setting.txtResotre);
+            // The rename window shows only the legacy field (WndInputEdit lifts its length limit and reads it last).
+            ui.wndInputEditMono.inputField.gameObject.SetActive(false);
             // Pop-up windows start closed.
-            foreach (BaseMono wnd in new BaseMono[] { ui.wndNewSettingMono, ui.wndNewConfirmationMono, ui.wndNewHintMono, ui.wndAddEnergyMono,
+            foreach (BaseMono wnd in new BaseMono[] { ui.wndToutorialMono, ui.wndNewSettingMono, ui.wndNewConfirmationMono, ui.wndNewHintMono, ui.wndAddEnergyMono,
                 ui.wndInputEditMono, ui.wndRankRewardMono, ui.wndDailyTaskMono, ui.WndRankingMono })
                 wnd.gameObject.SetActive(false);
         }

@@ -37,6 +37,13 @@ namespace Player
         static T[] Children<T>(Transform parent, params string[] names) where T : Component
             => Array(names, n => Engine.AddPlaceholderChild<T>(parent, n));
 
+        /// <summary>The toggles share one ToggleGroup, on their parent (one on at a time).</summary>
+        static void Grouped(params UnityEngine.UI.Toggle[] toggles)
+        {
+            var group = toggles[0].transform.parent.gameObject.AddComponent<UnityEngine.UI.ToggleGroup>();
+            foreach (var t in toggles) t.group = group;
+        }
+
         static TOut[] Array<TIn, TOut>(TIn[] items, System.Func<TIn, TOut> f) => System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(items, f));
     }
 }

@@ -9,8 +9,30 @@ namespace Player
         {
             // The relic view that the train list copies (CommonFunction.GetNewItem takes the first child of the content).
             ui.wndTrainMono.itemTrain.transform.SetParent(ui.wndTrainMono.scrollRect.content, false);
+            // Each of its labels and red dots sits in the button or mark that the code shows and hides.
+            WndItemTrain relic = ui.wndTrainMono.itemTrain;
+            Nest(relic.btnUpgrade.transform, relic.goUpgradeRedPoint, relic.txtUpgrade, relic.txtUpgradeCost);
+            Nest(relic.goAdsUpgrade.transform, relic.txtAdsUpgrade);
+            Nest(relic.goDiamondUpgrade.transform, relic.txtDiamondUpgrade, relic.txtDiamondUpgradeCost);
+            Nest(relic.btnImprove.transform, relic.goImprove, relic.goImproveDisable);
+            Nest(relic.goImprove.transform, relic.txtImprove, relic.txtImproveCost, relic.goImproveRedPoint);
+            Nest(relic.goImproveDisable.transform, relic.txtNextImprove);
+            Nest(relic.goLock.transform, relic.txtLock);
 
-            // Role tab: the three stat slots (WndRole._attrShown); the result window's stat lines (role improve writes line 1).
+            // Role tab: each button's label, cost and red dot inside it; a role card's status and shard bar.
+            WndRoleMono role = ui.wndRoleMono;
+            Nest(role.btnImprove.transform, role.txtImprove, role.imgImprove, role.txtImproveCost, role.goRedPointImprove);
+            Nest(role.btnUpgrade.transform, role.txtUpgrade, role.txtUpgradeCost, role.goRedPointUpgrade);
+            Nest(role.goAdsUpgrade.transform, role.txtAdsUpgrade);
+            Nest(role.goDiamondUpgrade.transform, role.txtDiamondUpgrade, role.txtDiamondUpgradeCost);
+            Nest(role.btnUnlock.transform, role.txtUnlock, role.imgUnlock, role.txtUnlockCost, role.goRedPointUnlock);
+            Nest(role.btnSwitch.transform, role.txtSwitch);
+            Nest(role.btnBag.transform, role.txtBag, role.goRedPointBag);
+            WndItemRole card = role.LoopListView.ItemPrefabDataList[0].mItemPrefab.GetComponent<WndItemRole>();
+            Nest(card.goStatus.transform, card.txtStatus);
+            Nest(card.slider.transform, card.imgSlider, card.txtSlider);
+
+            // The three stat slots (WndRole._attrShown); the result window's stat lines (role improve writes line 1).
             ui.wndRoleMono.txtAttr = Children<TMPro.TextMeshProUGUI>(ui.wndRoleMono.transform, "txtAttr1", "txtAttr2", "txtAttr3");
             foreach (WndItemUpgradeMono side in new[] { ui.wndUpgradeResultMono.wndItemOld, ui.wndUpgradeResultMono.wndItemNew })
                 side.txtAttr = Children<TMPro.TextMeshProUGUI>(side.transform, "txtAttr1", "txtAttr2", "txtAttr3");
@@ -24,9 +46,8 @@ namespace Player
             equip.toggles = Children<UnityEngine.UI.Toggle>(equip.transform, "ToggleAll", "ToggleWeapon", "ToggleHelmet");
             equip.txtTitles = Array(equip.toggles, t => Engine.AddPlaceholderChild<TMPro.TextMeshProUGUI>(t.transform, "txtTitle"));
             equip.toggles[0].isOn = true;
-            // The tabs share a ToggleGroup: one turned on turns the others off before its own listeners run.
-            foreach (var tab in equip.toggles)
-                tab.onValueChanged.AddListener(on => { foreach (var other in equip.toggles) if (on && other != tab) other.isOn = false; });
+            // The tabs share a ToggleGroup.
+            Grouped(equip.toggles);
 
             // The pop-up windows start closed.
             foreach (BaseMono wnd in new BaseMono[] { ui.wndBagMono, ui.wndEquipListMono, ui.wndEquipDetailMono, ui.wndUpgradeResultMono, ui.wndRoleDeatilMono })

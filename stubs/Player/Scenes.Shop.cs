@@ -22,19 +22,34 @@ namespace Player
             Group(s.transContent, "Diamond_IAP", s.txtTitleIAPDiamond, s.purchaseItem1, s.purchaseItem2, s.purchaseItem3, s.purchaseItem4, s.purchaseItem5, s.purchaseItem6);
             Group(s.transContent, "Gold_IAP", s.txtTitleIAPGold, s.diamond2Gold3, s.diamond2Gold4, s.diamond2Gold5);
 
-            // The gifts given by ad alone have no paid button (so their ad button stays at the daily cap).
+            // Each gift's labels sit in their buttons, badge and cooldown mask.
             WndDailyGiftMono d = ui.wndDailyGiftMono;
+            foreach (WndItemAdsGift g in new[] { s.adsDiamond, s.adsSkinCoin, s.gameChestAd, s.gameChestDiamond, s.adsChestFree, s.adsChestNormal, s.adsChestEpic,
+                s.IAPChest1, s.IAPChest2, s.IAPChest3, s.IAPChest4, d.adsDiamond, d.adsRole, d.adsExp })
+            {
+                Nest(g.goBtnAdOpen.transform, g.txtAdOpen);
+                Nest(g.goTipFree.transform, g.txtTipFree);
+                Nest(g.goBtnOpen.transform, g.imgCost, g.txtCost);
+                Nest(g.goCountDownMask.transform, g.txtCountDown);
+            }
+            // The gifts given by ad alone have no paid button (so their ad button stays at the daily cap).
             foreach (WndItemAdsGift g in new[] { s.adsDiamond, s.adsSkinCoin, s.gameChestAd, d.adsDiamond, d.adsRole, d.adsExp })
             {
                 Object.Destroy(g.goBtnOpen);
                 g.goBtnOpen = null;
             }
 
-            // The daily shops' kinds and the goods views that they copy.
+            // The daily shops' kinds.
             s.dailyShopEquip.type = DailyShopGoods.ShopType.Equip;
             s.dailyShopSkin.type = DailyShopGoods.ShopType.Skin;
-            Engine.AddPlaceholderChild<WndItemDailyGoods>(s.dailyShopEquip.tranGrid, "WndItemDailyGoods");
-            Engine.AddPlaceholderChild<WndItemDailyGoods>(s.dailyShopSkin.tranGrid, "WndItemDailyGoods");
+            // The goods views that they copy, each price and label in its button or mark.
+            foreach (WndItemDailyShop shop in new[] { s.dailyShopEquip, s.dailyShopSkin })
+            {
+                WndItemDailyGoods goods = Engine.AddPlaceholderChild<WndItemDailyGoods>(shop.tranGrid, "WndItemDailyGoods");
+                Nest(goods.goBuy.transform, goods.imgCost, goods.txtCost);
+                Nest(goods.goAdBuy.transform, goods.txtAdBuy);
+                Nest(goods.goPurchased.transform, goods.txtPurchased);
+            }
 
             // The reward window's slots (a chest's drops, doubled) and the opening effects that it
             // picks by chest quality.

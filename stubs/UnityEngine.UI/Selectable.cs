@@ -1,7 +1,8 @@
-// Stand-in for uGUI's controls (engine not available here): Selectable, Button, Toggle, Slider,
+// Stand-in for uGUI's controls (engine not available here): Selectable, Button, Toggle, ToggleGroup, Slider,
 // Scrollbar, InputField, Dropdown. A pointer click (ExecuteEvents) on an active, interactable Button
 // invokes onClick and on a Toggle flips isOn; value changes raise onValueChanged as in Unity.
 using System;
+using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -41,7 +42,15 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         [SerializeField] bool m_IsOn;
+        ToggleGroup m_Group;
 
+        /// <summary>The group that it belongs to (set by the scene table, as a scene file sets it), or null.</summary>
+        public ToggleGroup group { get => m_Group; set { m_Group = value; value.toggles.Add(this); } }
+
+        /// <summary>
+        /// As in Unity, in an active group one turned on turns the others off before its own listeners run, and the
+        /// last one on stays on (its listeners still hear the tap, with true).
+        /// </summary>
         public bool isOn
         {
             get => m_IsOn;
@@ -49,12 +58,23 @@ namespace UnityEngine.UI
             {
                 if (m_IsOn == value) return;
                 m_IsOn = value;
-                onValueChanged.Invoke(value);
+                if (m_Group != null && m_Group.isActiveAndEnabled && isActiveAndEnabled && (m_IsOn || !m_Group.toggles.Exists(t => t.m_IsOn)))
+                {
+                    m_IsOn = true;
+                    foreach (Toggle other in m_Group.toggles) if (other != this) other.isOn = false;
+                }
+                onValueChanged.Invoke(m_IsOn);
             }
         }
 
         public virtual void OnPointerClick(PointerEventData eventData) => OnSubmit(eventData);
         public virtual void OnSubmit(BaseEventData eventData) { if (Usable()) isOn = !isOn; }
+    }
+
+    /// <summary>Toggles of which one is on at a time (switching off is never allowed): see Toggle.isOn.</summary>
+    public class ToggleGroup : UIBehaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     public class Slider : Selectable

@@ -56,7 +56,7 @@ public class ChestTests
 
         Host.Click(Slot + "(Clone)");
         Assert.True(Shown(Details + "btnLock"));
-        Assert.Equal("未解锁", TestGame.Text(Details + "txtLock"));
+        Assert.Equal("未解锁", TestGame.Text(Details + "btnLock/txtLock"));
         Assert.False(Shown(Details + "btnCountdown"));
         Assert.Equal(2, Bag.ChestData.Count);
         Assert.False(Shown(Reward));
@@ -108,7 +108,7 @@ public class ChestTests
     {
         Boot(chests: (2002, 0));
         Assert.True(Shown(Main + "goGameChestTip"));
-        Assert.Equal("有宝箱可以开启", TestGame.Text(Main + "txtGameChestTip"));
+        Assert.Equal("有宝箱可以开启", TestGame.Text(Main + "goGameChestTip/txtGameChestTip"));
         Host.Click(Slot);
         Host.Click(Details + "btnClose");
         WndNewMain.Instance.SetGameChestTip();

@@ -86,8 +86,8 @@ public class LobbyTests
         Assert.Equal("12/30", TestGame.Text(Main + "txtEnergy"));
         Assert.StartsWith("04:", TestGame.Text(Main + "txtEnergyTime"));
         Assert.Equal("55", TestGame.Text(Main + "txtDiamond"));
-        Assert.Equal("7", TestGame.Text(Main + "txtSkinCoin"));
-        Assert.Equal("2.5K", TestGame.Text(Main + "txtExp"));
+        Assert.Equal("7", TestGame.Text(Main + "goSkinCoin/txtSkinCoin"));
+        Assert.Equal("2.5K", TestGame.Text(Main + "goExp/txtExp"));
         Assert.Equal("Neo", TestGame.Text(Main + "txtPlayerName"));
         Assert.Equal("青铜2", TestGame.Text(Main + "txtRankName"));
         Assert.Equal(new[] { "Star_Front", "Star_Front", "Star_Front", "Star_Bg", "Star_Bg" },
@@ -235,8 +235,8 @@ public class LobbyTests
             Rank.Level = 3;
             Rank.Save();
         });
-        Assert.Equal("可领取", TestGame.Text(Main + "txtRankRewardRedPoint"));
-        Assert.True(Shown(Main + "goRankRewardRedPoint"));
+        Assert.Equal("可领取", TestGame.Text(Main + "rankReward/goRankReward/goRankRewardRedPoint/txtRankRewardRedPoint"));
+        Assert.True(Shown(Main + "rankReward/goRankReward/goRankRewardRedPoint"));
         Host.Click(Main + "rankReward/goRankReward");
         string row = "MgrMainUI/wndRankRewardMono/LoopListView/content/Item0(Clone)/";
         Assert.True(Shown(row + "goCanRecv"));
@@ -245,7 +245,7 @@ public class LobbyTests
         Assert.Equal("1.5K", TestGame.Text(Main + "txtGold"));
         Assert.True(Shown(row + "goRecved"));
         Assert.Equal(new[] { 1 }, Rank.UnLock);
-        Assert.Equal("青铜5解锁", TestGame.Text(Main + "txtRankReward"));
+        Assert.Equal("青铜5解锁", TestGame.Text(Main + "rankReward/goRankReward/txtRankReward"));
         TestGame.AssertNoErrors();
     }
 
@@ -257,7 +257,7 @@ public class LobbyTests
         MgrTask.Record(MgrTask.TaskType.PlayGame, null, 2);
         MgrTask.Record(MgrTask.TaskType.PlayGame);
         Host.Step();
-        Assert.True(Shown(Main + "goDailyTaskRedPoint"));
+        Assert.True(Shown(Main + "btnDailyTask/goDailyTaskRedPoint"));
         Host.Click(Main + "btnDailyTask");
         var row = BaseWndSingleton<WndDailyTask, WndDailyTaskMono>.Instance.GetWndItem(4001);
         Assert.Equal(("3/3", "可领取"), (row.txtProgress.text, row.txtState.text));

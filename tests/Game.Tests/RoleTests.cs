@@ -79,8 +79,8 @@ public class RoleTests
     public void ImproveSpendsShardsAndNeedsThem()
     {
         TestGame.Boot(prepare: () => { Saved(40); Shards(1001, 19); });
-        Assert.Equal("进阶", TestGame.Text(Role + "txtImprove"));
-        Assert.Equal("19/10", TestGame.Text(Role + "txtImproveCost"));
+        Assert.Equal("进阶", TestGame.Text(Role + "btnImprove/txtImprove"));
+        Assert.Equal("19/10", TestGame.Text(Role + "btnImprove/txtImproveCost"));
         Host.Click(Role + "btnImprove");
         Host.Step(1);
         Assert.Equal(2, Roles.Get(1001).Quality);
@@ -88,7 +88,7 @@ public class RoleTests
         Assert.Equal("进阶成功", TestGame.Text(Result + "txtTilte"));
         Assert.Equal("攻击 7", TestGame.Text(Result + "wndItemNew/txtAttr2"));
         Assert.Equal("主属性：攻击+7", TestGame.Text(Role + "txtMainAttr"));
-        Assert.Equal("80级可进阶", TestGame.Text(Role + "txtImprove"));
+        Assert.Equal("80级可进阶", TestGame.Text(Role + "btnImprove/txtImprove"));
 
         Host.Click(Role + "btnImprove");
         Host.Step(1);
@@ -108,7 +108,7 @@ public class RoleTests
         Assert.Equal("摔跤手", TestGame.Text(Role + "txtName"));
         Assert.NotNull(Host.Find("UIModelRenderer/Role_1002_Dance(Clone)"));
         Assert.NotNull(Host.Find("UIModelRenderer/Role_1001_Dance(Clone)"));
-        Assert.Equal("4/5", TestGame.Text(Role + "txtUnlockCost"));
+        Assert.Equal("4/5", TestGame.Text(Role + "btnUnlock/txtUnlockCost"));
         Assert.False(Shown(Role + "btnUpgrade"));
         Host.Click(Role + "btnUnlock");
         Host.Step(1);
@@ -120,7 +120,7 @@ public class RoleTests
         Host.Step(1);
         Assert.True(Roles.Exists(1002));
         Assert.Equal(0, BasePrefData<PlayerBag>.Instance.GetCount(1002));
-        Assert.Equal("切换", TestGame.Text(Role + "txtSwitch"));
+        Assert.Equal("切换", TestGame.Text(Role + "btnSwitch/txtSwitch"));
 
         Host.Click(Role + "btnSwitch");
         Host.Step(2);

@@ -106,7 +106,7 @@ public class ShopTests
         const string RedDot = "MgrMainUI/scrollPanel/tranItemGrid/goItem/imgRedDot";
         Assert.True(Shown(RedDot));
         Assert.True(Shown(Shop + "Gift2/adsSkinCoin/goCountDownMask"));
-        Assert.Equal("今日次数已达上限", TestGame.Text(Shop + "Gift2/adsSkinCoin/txtCountDown"));
+        Assert.Equal("今日次数已达上限", TestGame.Text(Shop + "Gift2/adsSkinCoin/goCountDownMask/txtCountDown"));
 
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
         Host.Wait(1);
@@ -151,7 +151,7 @@ public class ShopTests
     public void DailyShopsSellForGoldDiamondsAndSkinCoins()
     {
         Boot(skinCoin: 60, gold: 3000, prepare: SavedStocks);
-        Assert.Equal("2500", TestGame.Text(Equip + "tranGrid/WndItemDailyGoods/txtCost"));
+        Assert.Equal("2500", TestGame.Text(Equip + "tranGrid/WndItemDailyGoods/goBuy/txtCost"));
         Host.Click(Equip + "tranGrid/WndItemDailyGoods/goBuy");
         Host.Click(Equip + "tranGrid/WndItemDailyGoods(Clone)/goBuy");
         Host.Click(Skin + "tranGrid/WndItemDailyGoods/goBuy");

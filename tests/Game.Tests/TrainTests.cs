@@ -37,7 +37,7 @@ public class TrainTests
         Boot(1000, 0);
         Assert.Equal("强壮", TestGame.Text(First + "txtTitle"));
         Assert.True(RoleTests.Shown(Second + "goLock"));
-        Assert.Equal("青铜3解锁", TestGame.Text(Second + "txtLock"));
+        Assert.Equal("青铜3解锁", TestGame.Text(Second + "goLock/txtLock"));
         Assert.False(RoleTests.Shown(Second + "btnUpgrade"));
 
         SingletonManager.Ins.TryUnlock(1, 2);
@@ -78,7 +78,7 @@ public class TrainTests
     {
         Boot(1000, 49, 10);
         Assert.False(RoleTests.Shown(First + "btnUpgrade"));
-        Assert.Equal("50", TestGame.Text(First + "txtDiamondUpgradeCost"));
+        Assert.Equal("50", TestGame.Text(First + "goDiamondUpgrade/txtDiamondUpgradeCost"));
         Host.Click(First + "goDiamondUpgrade");
         Host.Step(1);
         Assert.Equal(10, Relic(1).Level);
@@ -100,13 +100,13 @@ public class TrainTests
     public void ImproveEveryFortyLevelsSpendsDiamonds()
     {
         Boot(1000, 25, 40);
-        Assert.Equal("10", TestGame.Text(First + "txtImproveCost"));
+        Assert.Equal("10", TestGame.Text(First + "btnImprove/goImprove/txtImproveCost"));
         Host.Click(First + "btnImprove");
         Host.Step(1);
         Assert.Equal(2, Relic(1).Quality);
         Assert.Equal(15, Player.Diamond);
         Assert.Equal("进阶成功", TestGame.Text(Result + "txtTilte"));
-        Assert.Equal("80级可进阶", TestGame.Text(First + "txtNextImprove"));
+        Assert.Equal("80级可进阶", TestGame.Text(First + "btnImprove/goImproveDisable/txtNextImprove"));
 
         Relic(1).Level = 80;
         Host.Click(First + "btnImprove");
