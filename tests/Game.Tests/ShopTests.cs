@@ -106,8 +106,8 @@ public class ShopTests
         const string RedDot = "MgrMainUI/scrollPanel/tranItemGrid/goItem/imgRedDot";
         Assert.True(Shown(RedDot));
         Assert.True(Shown(Shop + "Gift2/adsSkinCoin/goCountDownMask"));
-        Assert.Equal("今日次数已达上限", TestGame.Text(Shop + "Gift2/adsSkinCoin/txtCountDown"));
-        Assert.Equal("1", TestGame.Text(Shop + "Gift/adsDiamond/txtTipFree"));
+        Assert.Equal("今日次数已达上限", TestGame.Text(Shop + "Gift2/adsSkinCoin/goCountDownMask/txtCountDown"));
+        Assert.Equal("1", TestGame.Text(Shop + "Gift/adsDiamond/goTipFree/txtTipFree"));
 
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
         Host.Wait(1);
@@ -153,7 +153,7 @@ public class ShopTests
     public void DailyShopsSellForGoldDiamondsAndSkinCoins()
     {
         Boot(skinCoin: 60, gold: 3000, prepare: SavedStocks);
-        Assert.Equal("2500", TestGame.Text(Equip + "tranGrid/WndItemDailyGoods/txtCost"));
+        Assert.Equal("2500", TestGame.Text(Equip + "tranGrid/WndItemDailyGoods/goBuy/txtCost"));
         Host.Click(Equip + "tranGrid/WndItemDailyGoods/goBuy");
         Host.Click(Equip + "tranGrid/WndItemDailyGoods(Clone)/goBuy");
         Host.Click(Skin + "tranGrid/WndItemDailyGoods/goBuy");
