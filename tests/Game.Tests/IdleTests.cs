@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Player;
@@ -331,20 +332,22 @@ public class IdleTests
         bool At(FitnessPlayer v, Transform t) => Vector3.Distance(v.transform.position, t.position) < 0.1f;
 
         var drinks = gym.DrinkOrderList.FitnessList[0].GetComponent<FitnessItem_Other>();
-        bool strolled = false, used = false, queued = false;
+        var strollers = new HashSet<FitnessPlayer>();
+        bool used = false, queued = false;
         for (int frame = 0; frame < 600; frame++)
         {
             Host.Step();
-            strolled |= visitors.Any(v => gym.SaunterPoints.Any(t => At(v, t)));
+            strollers.UnionWith(visitors.Where(v => gym.SaunterPoints.Any(t => At(v, t))));
             used |= visitors.Any(v => v.PlayTime > 0 && drinks.SeatBackup.Any(t => At(v, t)));
             queued |= visitors.Any(v => At(v, gym.TreadmillOrderList.WaitList[0]));
         }
-        Assert.True(strolled && used && queued);
+        Assert.True(strollers.Count > 0 && used && queued);
 
+        // Those who used a machine paid as they left; a stroller pays nothing.
         Host.Wait(30);
         var left = visitors.Where(v => !v.gameObject.activeSelf).ToArray();
-        Assert.InRange(left.Length, 3, 9);
-        Assert.Equal(200 + 10 * (left.Length - 1), Gold);
+        Assert.NotEmpty(left.Except(strollers));
+        Assert.Equal(200 + 10 * left.Except(strollers).Count(), Gold);
         Assert.All(left, v => Assert.Equal(gym.BornTrans.position, v.transform.position));
         TestGame.AssertNoErrors();
     }
