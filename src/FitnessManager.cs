@@ -174,7 +174,7 @@ public class FitnessManager : MonoBehaviour
         else
         {
             FitnessPlayer player = _backupList[order.ModelName].Dequeue();
-            AddWaitPlayer(order.ModelName, player);
+            player.gameObject.SetActive(true);
             player.Saunter(arrs, 3);
 
         }
@@ -234,7 +234,7 @@ public class FitnessManager : MonoBehaviour
 
             // The visitor becomes available only after the asynchronous load, so queues may wait
             // several frames.
-            AddWaitPlayer(order.ModelName, fitPlayer);
+            if (loadFinish == null) AddWaitPlayer(order.ModelName, fitPlayer);
 
             if (loadFinish != null)
             {

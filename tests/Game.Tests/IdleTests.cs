@@ -312,7 +312,8 @@ public class IdleTests
     [Fact]
     public void TheGymPlacesEquipmentAndServesItsVisitors()
     {
-        Boot();
+        // Every machine but the sandbag is in use.
+        Boot("{\"Gold\": {\"Value\": 300}, \"Trainings\": [{\"Id\": 1, \"Level\": 1}], \"Decorates\": [" + string.Join(", ", new[] { 1, 2, 4, 5, 6 }.Select(id => "{\"Id\": " + id + ", \"State\": 5}")) + "]}");
         var gym = UnityEngine.Object.FindObjectOfType<FitnessManager>();
         Assert.NotNull(Host.Find("FitnessManager/Counter/Model_Dec_Counter"));
         Assert.NotNull(Host.Find("FitnessManager/Drinks/Model_Dec_Drinks"));
@@ -339,13 +340,14 @@ public class IdleTests
             Host.Step();
             strollers.UnionWith(visitors.Where(v => gym.SaunterPoints.Any(t => At(v, t))));
             used |= visitors.Any(v => v.PlayTime > 0 && drinks.SeatBackup.Any(t => At(v, t)));
-            queued |= visitors.Any(v => At(v, gym.TreadmillOrderList.WaitList[0]));
+            queued |= visitors.Any(v => new[] { gym.SandBagOrderList, gym.DumbbellOrderList, gym.DrinkOrderList, gym.TreadmillOrderList, gym.LokerRoomOrderList }.Any(q => At(v, q.WaitList[0])));
         }
         Assert.True(strollers.Count > 0 && used && queued);
 
-        // Those who used a machine paid as they left; a stroller pays nothing.
-        Host.Wait(30);
+        // Every visitor has left: those who used a machine paid as they left; a stroller pays nothing.
+        Host.Wait(150);
         var left = visitors.Where(v => !v.gameObject.activeSelf).ToArray();
+        Assert.Equal(visitors.Length, left.Length);
         Assert.NotEmpty(left.Except(strollers));
         Assert.Equal(200 + 10 * left.Except(strollers).Count(), Gold);
         Assert.All(left, v => Assert.Equal(gym.BornTrans.position, v.transform.position));
