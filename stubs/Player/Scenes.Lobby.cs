@@ -32,7 +32,10 @@ namespace Player
             ScrollButton tabButton = ui.scrollPanel.goItem.GetComponent<ScrollButton>();
             Nest(tabButton.imgRedDot.transform, tabButton.txtRedDot);
             // The task row the daily task list copies.
-            ui.wndDailyTaskMono.wndItem.transform.SetParent(ui.wndDailyTaskMono.scrollRect.content, false);
+            WndItemDailyTask task = ui.wndDailyTaskMono.wndItem;
+            task.transform.SetParent(ui.wndDailyTaskMono.scrollRect.content, false);
+            Nest(task.goGet.transform, task.txtReward, task.txtState, task.goMask, task.goGetTip);
+            Nest(task.goRecved.transform, task.txtRecved);
             // The settings' language toggles share a ToggleGroup; the hidden restore row holds its label.
             WndNewSettingMono setting = ui.wndNewSettingMono;
             Grouped(setting.objToggleChinese, setting.objToggleEnglish, setting.objToggleChinese2);

@@ -57,6 +57,13 @@ namespace Player
             r.wndItems = Children<WndItemRewardMono>(r.goRewardItems.transform, "item1", "item2", "item3", "item4", "item5", "item6", "item7", "item8", "item9");
             r.wndRewards = Children<WndItemRewardMono>(r.gopackRewards.transform, "reward1", "reward2", "reward3");
             r.fxOpenChest = Array(new[] { 1, 2, 3, 4, 5 }, q => (GameObject)Resources.Blank(typeof(GameObject), "OpenChest_" + q));
+            // The single reward in its row; the button bar (scaled in by the reveal), each price and label in its button.
+            Nest(r.goRewardItem.transform, r.wndItem);
+            Nest(r.goButton.transform, r.btnOpen, r.btnReturn);
+            Nest(r.btnOpen.transform, r.goCost, r.goAds, r.txtOpen);
+            Nest(r.btnReturn.transform, r.txtReturn);
+            Nest(r.goCost.transform, r.imgCost, r.txtCost);
+            Nest(r.goGameChestCount.transform, r.txtGameChestCount);
 
             // A lobby chest slot's states sit in its chest, each with its texts (an empty slot hides them all).
             WndItemGameChest c = ui.wndNewMainMono.itemGameChest;

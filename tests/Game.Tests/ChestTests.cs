@@ -73,14 +73,14 @@ public class ChestTests
         Assert.Empty(Bag.ChestData);
         Assert.Equal(1, BasePrefData<DailyTaskData>.Instance.Data.Find(t => t.Id == 4002).Num);
         RevealAll(1);
-        Assert.Equal("剩余2个", TestGame.Text(Reward + "txtGameChestCount"));
-        Assert.Equal("金币", TestGame.Text(Reward + "wndItem/txtName"));
+        Assert.Equal("剩余2个", TestGame.Text(Reward + "goGameChestCount/txtGameChestCount"));
+        Assert.Equal("金币", TestGame.Text(Reward + "goRewardItem/wndItem/txtName"));
         RevealAll(3);
         Assert.True(Shown(Reward + "goRewardItems/item4"));
         Assert.False(Shown(Reward + "goRewardItems/item5"));
         Assert.Equal((1000.0, 0.0, 0), (Player.InfiniteGold.Value, Player.InfiniteExp.Value, Player.SkinCoin));
 
-        Host.Click(Reward + "btnReturn");
+        Host.Click(Reward + "goButton/btnReturn");
         Assert.InRange(Player.InfiniteGold.Value, 1100, 1200);
         Assert.Equal((10.0, 1, 1), (Player.InfiniteExp.Value, Player.SkinCoin, Bag.Data.Count));
         Assert.Equal("空宝箱位", TestGame.Text(Slot + "/txtEmpty"));
@@ -96,10 +96,10 @@ public class ChestTests
         Host.Step(2);
         Assert.Empty(Bag.ChestData);
         RevealAll(4);
-        Host.Click(Reward + "btnOpen");
+        Host.Click(Reward + "goButton/btnOpen");
         Host.Wait(3);
         Assert.True(Shown(Reward + "goRewardItems/item5"));
-        Host.Click(Reward + "btnReturn");
+        Host.Click(Reward + "goButton/btnReturn");
         Assert.InRange(Player.InfiniteGold.Value, 1200, 1400);
         Assert.Equal((20.0, 2, 2), (Player.InfiniteExp.Value, Player.SkinCoin, Bag.Data.Count));
         TestGame.AssertNoErrors();
@@ -128,7 +128,7 @@ public class ChestTests
         Host.Wait(8);
         Assert.True(Shown(Reward + "gopackRewards/reward3"));
         Assert.Equal("额外奖励", TestGame.Text(Reward + "txtpackTitle"));
-        Host.Click(Reward + "btnReturn");
+        Host.Click(Reward + "goButton/btnReturn");
         Assert.False(Shown(Reward));
         Assert.Equal(3, Bag.Data.Sum(i => i.Num));
         TestGame.AssertNoErrors();
@@ -145,7 +145,7 @@ public class ChestTests
         Bag.Add(2003);
         Assert.Equal(3, Bag.Data.Count);
         Host.Wait(3);
-        Assert.Equal("剩余4个", TestGame.Text(Reward + "txtGameChestCount"));
+        Assert.Equal("剩余4个", TestGame.Text(Reward + "goGameChestCount/txtGameChestCount"));
         TestGame.AssertNoErrors();
     }
 }

@@ -46,8 +46,8 @@ public class FightTests
         Until(() => Shown(Reward + "imgGameChestMask"), 2);
         while (Shown(Reward + "goGameChestCount")) Host.Click(Reward + "imgGameChestMask");
         Host.Click(Reward + "imgGameChestMask");
-        Until(() => Shown(Reward + "btnReturn"), 2);
-        Host.Click(Reward + "btnReturn");
+        Until(() => Shown(Reward + "goButton/btnReturn"), 2);
+        Host.Click(Reward + "goButton/btnReturn");
     }
 
     [Fact]

@@ -78,18 +78,19 @@ public class ShopTests
         Boot(ads: true);
         Host.Click(Shop + "GameChest/gameChestAd/goBtnAdOpen");
         Host.Wait(3);
-        Assert.Equal("剩余4个", TestGame.Text(Reward + "txtGameChestCount"));
+        Assert.Equal("剩余4个", TestGame.Text(Reward + "goGameChestCount/txtGameChestCount"));
         for (int i = 0; i < 5; i++)
             Host.Click(Reward + "imgGameChestMask");
-        Host.Click(Reward + "btnReturn");
+        Host.Wait(2);
+        Host.Click(Reward + "goButton/btnReturn");
         InfiniteNumber gold = Player.InfiniteGold;
         Assert.True(gold >= 1400);
 
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
-        Host.Wait(1);
+        Host.Wait(3);
         Assert.Equal(550, Player.Diamond);
-        Assert.Equal("x50", TestGame.Text(Reward + "wndItem/txtNum"));
-        Host.Click(Reward + "btnReturn");
+        Assert.Equal("x50", TestGame.Text(Reward + "goRewardItem/wndItem/txtNum"));
+        Host.Click(Reward + "goButton/btnReturn");
         Assert.Equal(gold, Player.InfiniteGold);
 
         Host.Click(Shop + "Gift2/adsSkinCoin/goBtnAdOpen");
@@ -110,10 +111,10 @@ public class ShopTests
         Assert.Equal("1", TestGame.Text(Shop + "Gift/adsDiamond/goTipFree/txtTipFree"));
 
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
-        Host.Wait(1);
+        Host.Wait(3);
         Assert.Equal(550, Player.Diamond);
         Assert.False(Shown(RedDot));
-        Host.Click(Reward + "btnReturn");
+        Host.Click(Reward + "goButton/btnReturn");
         Host.Click(Shop + "Gift/adsDiamond/goBtnAdOpen");
         Host.Wait(1);
         Assert.Equal("今日次数已达上限", TestGame.Text(Hint));
@@ -133,7 +134,7 @@ public class ShopTests
         Assert.False(Shown("MgrMainUI/WndGameChestMono"));
         Assert.Equal(200, Player.Diamond);
         Host.Wait(3);
-        Assert.Equal("剩余5个", TestGame.Text(Reward + "txtGameChestCount"));
+        Assert.Equal("剩余5个", TestGame.Text(Reward + "goGameChestCount/txtGameChestCount"));
         TestGame.AssertNoErrors();
     }
 
