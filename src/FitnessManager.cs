@@ -235,8 +235,7 @@ public class FitnessManager : MonoBehaviour
             // The visitor becomes available only after the asynchronous load, so queues may wait
             // several frames.
             if (loadFinish == null) AddWaitPlayer(order.ModelName, fitPlayer);
-
-            if (loadFinish != null)
+            else
             {
                 loadFinish(fitPlayer);
 

@@ -335,12 +335,13 @@ public class IdleTests
         var drinks = gym.DrinkOrderList.FitnessList[0].GetComponent<FitnessItem_Other>();
         var strollers = new HashSet<FitnessPlayer>();
         bool used = false, queued = false;
+        var lines = new[] { gym.SandBagOrderList, gym.DumbbellOrderList, gym.DrinkOrderList, gym.TreadmillOrderList, gym.LokerRoomOrderList };
         for (int frame = 0; frame < 600; frame++)
         {
             Host.Step();
             strollers.UnionWith(visitors.Where(v => gym.SaunterPoints.Any(t => At(v, t))));
             used |= visitors.Any(v => v.PlayTime > 0 && drinks.SeatBackup.Any(t => At(v, t)));
-            queued |= visitors.Any(v => new[] { gym.SandBagOrderList, gym.DumbbellOrderList, gym.DrinkOrderList, gym.TreadmillOrderList, gym.LokerRoomOrderList }.Any(q => At(v, q.WaitList[0])));
+            queued |= visitors.Any(v => lines.Any(q => At(v, q.WaitList[0])));
         }
         Assert.True(strollers.Count > 0 && used && queued);
 
