@@ -89,7 +89,7 @@ namespace Player
             Nest(result.goRanking.transform, result.txtRanking1, result.txtRanking2, result.imgRanking);
             foreach (Transform star in Children<Transform>(result.tranStars, "Star1", "Star2", "Star3", "Star4", "Star5"))
                 Engine.AddPlaceholderChild<Image>(star, "On");
-            Engine.AddPlaceholderChild<WndItemRewardMono>(result.tranRewards, "WndItemRewardMono");
+            Unclaimed(Engine.AddPlaceholderChild<WndItemRewardMono>(result.tranRewards, "WndItemRewardMono"));
 
             ui.wndNewConfirmationMono.gameObject.SetActive(false);
             ui.wndNewHintMono.gameObject.SetActive(false);

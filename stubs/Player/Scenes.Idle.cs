@@ -9,9 +9,9 @@ namespace Player
         {
             // The idle tab: each badge and label inside its button or marker.
             WndSimpleIdleMono tab = ui.idle.WndSimpleIdleMono;
-            Into(tab.goAward, tab.txtAwardTitle, tab.txtAwardNum);
-            Into(tab.btnSystem, tab.txtSystem);
-            Into(tab.btnTutorial, tab.goTutorialNew, tab.goTutorialRecv);
+            Nest(tab.goAward.transform, tab.txtAwardTitle, tab.txtAwardNum);
+            Nest(tab.btnSystem.transform, tab.txtSystem);
+            Nest(tab.btnTutorial.transform, tab.goTutorialNew, tab.goTutorialRecv);
 
             // The system window's two tabs share a toggle group (one on at a time), the decorations' tab first.
             var system = ui.idle.WndIdleSystemMono;
@@ -26,15 +26,15 @@ namespace Player
             WndIdleItemDetailsMono details = ui.idle.WndIdleItemDetailsMono;
             Engine.AddPlaceholderChild<WndItemInformationMono>(details.gridCondition, "WndItemInformationMono");
             Transform deficit = Children<Transform>(details.goBuy.transform, "goDeficit")[0];
-            Into(details.goBuy, details.btnBuy, details.txtConsume, details.btnFixDeficit);
-            Into(deficit.gameObject, details.txtDeficit);
-            Into(details.btnBuy, details.txtBuy);
-            Into(details.btnFixDeficit, details.txtFixDeficit);
-            Into(details.btnUse, details.txtUse);
-            Into(details.goUsed, details.txtUsed);
-            Into(details.goDeliver, details.txtDeliver, details.txtDeliverCountdown, details.btnAdDeliver);
-            Into(details.btnAdDeliver, details.txtAdDeliver);
-            Into(details.goPurchased, details.txtPurchased);
+            Nest(details.goBuy.transform, details.btnBuy, details.txtConsume, details.btnFixDeficit);
+            Nest(deficit, details.txtDeficit);
+            Nest(details.btnBuy.transform, details.txtBuy);
+            Nest(details.btnFixDeficit.transform, details.txtFixDeficit);
+            Nest(details.btnUse.transform, details.txtUse);
+            Nest(details.goUsed.transform, details.txtUsed);
+            Nest(details.goDeliver.transform, details.txtDeliver, details.txtDeliverCountdown, details.btnAdDeliver);
+            Nest(details.btnAdDeliver.transform, details.txtAdDeliver);
+            Nest(details.goPurchased.transform, details.txtPurchased);
 
             // The pop-up windows are closed until opened, and the idle tab until the pager shows it in idle mode.
             foreach (BaseMono wnd in new BaseMono[] { tab, system, details, ui.idle.WndIdleTutorialMono, ui.idle.WndIdleAwardMono })
@@ -45,15 +45,10 @@ namespace Player
         static void Card(GameObject prefab)
         {
             var card = prefab.GetComponent<WndItemDecDetailMono>();
-            Into(card.goLock, card.txtLock);
-            Into(card.goUsed, card.txtUsed);
-            Into(card.goPrice, card.txtPrice);
-            Into(card.goDeliver, card.txtDeliver);
-        }
-
-        static void Into(GameObject parent, params Object[] children)
-        {
-            foreach (Object c in children) (c is GameObject go ? go.transform : ((Component)c).transform).SetParent(parent.transform, false);
+            Nest(card.goLock.transform, card.txtLock);
+            Nest(card.goUsed.transform, card.txtUsed);
+            Nest(card.goPrice.transform, card.txtPrice);
+            Nest(card.goDeliver.transform, card.txtDeliver);
         }
     }
 }

@@ -36,12 +36,26 @@ namespace Player
             task.transform.SetParent(ui.wndDailyTaskMono.scrollRect.content, false);
             Nest(task.goGet.transform, task.txtReward, task.txtState, task.goMask, task.goGetTip);
             Nest(task.goRecved.transform, task.txtRecved);
+            // The task window's own bar: each label in its button.
+            WndDailyTaskMono tasks = ui.wndDailyTaskMono;
+            Nest(tasks.btnReward.transform, tasks.txtReward);
+            Nest(tasks.btnRecved.transform, tasks.txtRecved);
+            Nest(tasks.btnAdReward.transform, tasks.txtAdReward);
+            // A rank reward row: each state's and the feature panel's texts in their marker; its rewards' claimed marks start hidden.
+            WndItemRankReward rank = ui.wndRankRewardMono.LoopListView.ItemPrefabDataList[0].mItemPrefab.GetComponent<WndItemRankReward>();
+            Nest(rank.goDeactive.transform, rank.txtDeactive);
+            Nest(rank.goActive.transform, rank.txtActive);
+            Nest(rank.goFunc.transform, rank.txtFunc, rank.imgFunc);
+            Nest(rank.goFuncLock.transform, rank.txtFuncLock);
+            Nest(rank.goFuncUnlock.transform, rank.txtFuncUnlock);
+            Unclaimed(rank.rewardMono, rank.adsRewardMono);
             // The settings' language toggles share a ToggleGroup; the hidden restore row holds its label.
             WndNewSettingMono setting = ui.wndNewSettingMono;
             Grouped(setting.objToggleChinese, setting.objToggleEnglish, setting.objToggleChinese2);
             Nest(setting.goResotre.transform, setting.txtResotre);
             // The rename window shows only the legacy field (WndInputEdit lifts its length limit and reads it last).
             ui.wndInputEditMono.inputField.gameObject.SetActive(false);
+            Nest(ui.wndInputEditMono.btnCancel.transform, ui.wndInputEditMono.txtCancel);
             // Pop-up windows start closed.
             foreach (BaseMono wnd in new BaseMono[] { ui.wndToutorialMono, ui.wndNewSettingMono, ui.wndNewConfirmationMono, ui.wndNewHintMono, ui.wndAddEnergyMono,
                 ui.wndInputEditMono, ui.wndRankRewardMono, ui.wndDailyTaskMono, ui.WndRankingMono })

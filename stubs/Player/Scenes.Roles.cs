@@ -49,6 +49,13 @@ namespace Player
             // The tabs share a ToggleGroup.
             Grouped(equip.toggles);
 
+            // The item details: each button's label and red dot in it, the worn mark's label in the mark.
+            WndEquipDetailMono detail = ui.wndEquipDetailMono;
+            Nest(detail.btnRepalce.transform, detail.txtRepalce, detail.goRedPointRepalce);
+            Nest(detail.btnUpgrade.transform, detail.txtUpgrade);
+            Nest(detail.btnUse.transform, detail.txtUse);
+            Nest(detail.goUsed.transform, detail.txtUsed);
+
             // The pop-up windows start closed.
             foreach (BaseMono wnd in new BaseMono[] { ui.wndBagMono, ui.wndEquipListMono, ui.wndEquipDetailMono, ui.wndUpgradeResultMono, ui.wndRoleDeatilMono })
                 wnd.gameObject.SetActive(false);

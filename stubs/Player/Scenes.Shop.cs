@@ -50,6 +50,9 @@ namespace Player
                 Nest(goods.goAdBuy.transform, goods.txtAdBuy);
                 Nest(goods.goPurchased.transform, goods.txtPurchased);
             }
+            // Each pack's countdown label in its countdown.
+            foreach (WndItemPurchasePack pack in new[] { s.packNewbee, s.packCurrency, s.packChest, s.packRole })
+                Nest(pack.goCountdown.transform, pack.txtCountdown);
 
             // The reward window's slots (a chest's drops, doubled) and the opening effects that it
             // picks by chest quality.
@@ -64,6 +67,9 @@ namespace Player
             Nest(r.btnReturn.transform, r.txtReturn);
             Nest(r.goCost.transform, r.imgCost, r.txtCost);
             Nest(r.goGameChestCount.transform, r.txtGameChestCount);
+            Unclaimed(r.wndItems);
+            Unclaimed(r.wndRewards);
+            Unclaimed(r.wndItem, ui.wndUnLockPromptMono.rewardMono, ui.wndMonthCardRewardMono.rewardMono1, ui.wndMonthCardRewardMono.rewardMono2);
 
             // A lobby chest slot's states sit in its chest, each with its texts (an empty slot hides them all).
             WndItemGameChest c = ui.wndNewMainMono.itemGameChest;
@@ -73,8 +79,22 @@ namespace Player
             Nest(c.goAdOpen.transform, c.txtAdOpen);
             Nest(c.goOpen.transform, c.txtOpen);
 
-            // The seven days of the sign-in window.
-            Children<WndItemDailyBonus>(ui.wndDailyBonusMono.goGrid.transform, "day1", "day2", "day3", "day4", "day5", "day6", "day7");
+            // The seven days of the sign-in window, each day's labels in their marks; the window's labels in their buttons.
+            WndDailyBonusMono bonus = ui.wndDailyBonusMono;
+            foreach (WndItemDailyBonus day in Children<WndItemDailyBonus>(bonus.goGrid.transform, "day1", "day2", "day3", "day4", "day5", "day6", "day7"))
+            {
+                Nest(day.goWatchAds.transform, day.txtWatchAds);
+                Nest(day.goClaimed.transform, day.txtClaimed);
+            }
+            Nest(bonus.btnRecv.transform, bonus.txtRecv);
+            Nest(bonus.btnAdsRecv.transform, bonus.txtAdsRecv);
+
+            // The unlock prompt: each label in its button or mark.
+            WndUnLockPromptMono unlock = ui.wndUnLockPromptMono;
+            Nest(unlock.btnConfirm.transform, unlock.txtConfirm);
+            Nest(unlock.btnAds.transform, unlock.txtAds);
+            Nest(unlock.goLockStatus.transform, unlock.txtLockStatus);
+            Nest(unlock.goNew.transform, unlock.txtNew);
 
             // The offline and online reward windows: the claim label sits in its button, the income line in its own row.
             foreach (WndOfflineRewardMono w in new[] { ui.wndOfflineRewardMono, ui.wndOnlineRewardMono })
@@ -87,6 +107,12 @@ namespace Player
             foreach (BaseMono wnd in new BaseMono[] { ui.wndChestRewardMono, ui.WndGameChestMono, ui.wndCurrencyExchangeMono, ui.wndDailyBonusMono,
                 ui.wndOfflineRewardMono, ui.wndOnlineRewardMono, ui.wndDailyGiftMono, ui.wndUnLockPromptMono, ui.wndMonthCardRewardMono, ui.wndReturnGameMono, ui.wndWaittingMono })
                 wnd.gameObject.SetActive(false);
+        }
+
+        /// <summary>A reward cell's claimed mark is saved hidden (only the rank row's ad reward shows it).</summary>
+        static void Unclaimed(params WndItemRewardMono[] rewards)
+        {
+            foreach (WndItemRewardMono reward in rewards) reward.goRecved.SetActive(false);
         }
 
         /// <summary>A section object under parent holding the given objects.</summary>

@@ -165,7 +165,7 @@ public class EquipTests
         Assert.Equal(new[] { 1001, 110002 }, Shown("MgrMainUI/wndBagMono/gridView"));
         RoleTests.ClickItem("MgrMainUI/wndBagMono/gridView", 1);
         Assert.False(RoleTests.Shown("MgrMainUI/wndBagMono"));
-        Assert.Equal("已装备", TestGame.Text(Detail + "txtUsed"));
+        Assert.Equal("已装备", TestGame.Text(Detail + "goUsed/txtUsed"));
         Host.Click(Detail + "btnClose");
         Host.Step(1);
         Assert.True(RoleTests.Shown("MgrMainUI/wndBagMono"));
