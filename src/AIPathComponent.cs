@@ -135,7 +135,7 @@ public class AIPathComponent : AIPath
     /// </summary>
     public override void FinalizeMovement(Vector3 nextPosition,Quaternion nextRotation)
     {
-        if (!_ctrl.CanMove)
+        if (!_ctrl.CanMove || isStopped || reachedEndOfPath)
         {
             _ctrl.AnimatorComp.Move(false);
             return;

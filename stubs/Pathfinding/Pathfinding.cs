@@ -18,6 +18,7 @@ namespace Pathfinding
         bool searching, reached;
 
         public Vector3 destination { get => target; set => target = value; }
+        public bool reachedEndOfPath => reached;
 
         public virtual void SearchPath()
         {
