@@ -160,9 +160,11 @@ public class CatchingState : LandState
 
     public void PutDown()
     {
+        bool releasedR = false;
         if (_ctrl.JointComp.Hand_R_Contact.FixedJoint != null)
         {
             _ctrl.JointComp.Hand_R_Contact.FixedJoint.breakForce = 0;
+            releasedR = true;
             // A standing held target returns to Balance; otherwise it is sent flying with
             // ThrowInAir.
             if (_beCatcher.State == PlayerState.BalanceButBeCatching)
@@ -177,6 +179,10 @@ public class CatchingState : LandState
         if (_ctrl.JointComp.Hand_L_Contact.FixedJoint != null)
         {
             _ctrl.JointComp.Hand_L_Contact.FixedJoint.breakForce = 0;
+            if (releasedR)
+            {
+                return;
+            }
             if (_beCatcher.State == PlayerState.BalanceButBeCatching)
             {
                 _beCatcher.SetBalanceState(PlayerState.Balance);
