@@ -140,10 +140,10 @@ public class Config_Bridge : SceneConfigBase
         //如果还未下桥
         if (GroundIsValid || ctrlPos.y > Drawbridge.position.y)
         {
-            // ctrlPos accumulates: each step offsets from the previous probe, not from the player,
-            // so later probes drift.
+            // ctrlPos is reset each step, so every probe offsets from the player.
             for (int i = 0; i < 8; i++)
             {
+                ctrlPos = ctrl.Trans.position;
                 if (i == 0)
                 {
                     ctrlPos += ctrl.Trans.forward * range;
@@ -198,10 +198,9 @@ public class Config_Bridge : SceneConfigBase
             {
                 foreach (Transform item2 in item.ThrowPoints)
                 {
-                    // This distance is squared, so range is compared against squared units here:
-                    // range 20 means about 4.5 world units.
+                    // This distance is squared, so it is compared against the squared range.
                     dis = FightTool.GetDisSqrXZ(ctrlPos, item2.position);
-                    if (dis > range)
+                    if (dis > range * range)
                         continue;
                     if (minDis > dis)
                     {
