@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,6 +7,7 @@ using UnityEngine;
 public class FitnessItem_Dumbbell : FitnessItemBase
 {
     public Transform[] TransArr;
+    private readonly List<Transform> _models = new List<Transform>();
     public override void Leave(FitnessPlayer player)
     {
     }
@@ -16,6 +18,10 @@ public class FitnessItem_Dumbbell : FitnessItemBase
         //销毁上一个
         if (Model != null)
             GamePool.Ins.RecycleGO(Model.name, Model.transform);
+        foreach (Transform t in _models)
+            if (Model == null || t != Model.transform)
+                GamePool.Ins.RecycleGO(t.name, t);
+        _models.Clear();
         // Exactly two models are requested, one for each of TransArr[0] and TransArr[1]; fewer
         // entries throw.
         for (int i = 0; i < 2; i++)
@@ -23,9 +29,10 @@ public class FitnessItem_Dumbbell : FitnessItemBase
             Transform trans = TransArr[i];
             GamePool.Ins.GetGO(data.Prefab, (model) =>
             {
-                // Model ends up holding whichever of the two loads finished last, so only that one
-                // is recycled on the next refresh.
+                // Model ends up holding whichever of the two loads finished last; every loaded
+                // model is tracked so all are recycled on the next refresh.
                 Model = model;
+                _models.Add(model.transform);
                 FitnessAnima = Model.GetComponent<Animator>();
                 Model.transform.parent = this.transform;
                 Model.transform.position = trans.position;
