@@ -188,6 +188,7 @@ public class GamePool : MonoBehaviour
         else
         {
             _runningFxs.Add(tempGo);
+            tempGo.SetActive(true);
             callback(tempGo);
         }
     }

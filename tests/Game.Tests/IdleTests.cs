@@ -186,6 +186,11 @@ public class IdleTests
         Assert.True(Shown(Details + "goUsed"));
         Host.Step(2);
         Assert.NotNull(Host.Find("FitnessManager/Barbell/Model_Dec_Barbell"));
+
+        // Refreshed again, the machine takes its model back from the pool and shows it.
+        Messenger<int>.Broadcast("RefreshIdleScene", 2);
+        Host.Step(2);
+        Assert.True(Host.Find("FitnessManager/Barbell/Model_Dec_Barbell").gameObject.activeSelf);
         TestGame.AssertNoErrors();
     }
 
