@@ -120,6 +120,7 @@ public class HpItem : HpItemBase<PlayerCtrl>
     public void SetCell(int cellCount)
     {
         int childCount = CellParent.childCount;
+        _queue.Clear();
         // Every existing cell divider is pooled first, so repeated calls reuse dividers rather
         // than stacking them.
         for (int i = 0; i < childCount; i++)
