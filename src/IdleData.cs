@@ -81,14 +81,19 @@ public class IdleData : BasePrefData<IdleData>
         public int Num;
     }
 
+    private static bool _listening;
+
     public IdleData()
     {
+        if (_listening)
+            return;
+        _listening = true;
         Messenger<int>.AddListener("RefreshPlayerScore", (value) =>
         {
-            MissionRecord(IdleTutorialMissionData.ActionConditionType.Power, "", value);
+            BasePrefData<IdleData>.instance?.MissionRecord(IdleTutorialMissionData.ActionConditionType.Power, "", value);
         });
         // A background thread polls delivery times every second for the lifetime of the process.
-        new System.Threading.Thread(Thread_Deliver).Start();
+        new System.Threading.Thread(Thread_Deliver) { IsBackground = true }.Start();
     }
 
     void Thread_Deliver()
@@ -98,9 +103,10 @@ public class IdleData : BasePrefData<IdleData>
             var now = CommonFunction.GetLongTime(DateTime.Now);
             // It reads the shared Decorates list off the main thread; the state change itself is
             // queued through Dispatch onto the main context.
-            for (int i = 0; i < Decorates.Count; i++)
+            var decorates = BasePrefData<IdleData>.instance?.Decorates;
+            for (int i = 0; decorates != null && i < decorates.Count; i++)
             {
-                var data = Decorates[i];
+                var data = decorates[i];
                 if (data.DeliverTime > 0 && data.DeliverTime <= now)
                     SingletonManager.Ins.Dispatch(() => { BasePrefData<IdleData>.instance.SetDecorateDelivered(data.Id); });
             }
@@ -130,9 +136,8 @@ public class IdleData : BasePrefData<IdleData>
             {
                 Decorates.Add(new Decorate() { Id = item.Id, State = DecState.Using });
             }
-            // The starting training takes its id from the first decoration table entry, not from
-            // the training table.
-            Trainings.Add(new Training() { Id = BaseRefDataSingleton<RefIdleDecorateList, IdleDecorateData>.Instance.refList[0].Id, Level = 1 });
+            // The starting training takes its id from the first training table entry.
+            Trainings.Add(new Training() { Id = BaseRefDataSingleton<RefIdleTrainingList, IdleTrainingData>.Instance.refList[0].Id, Level = 1 });
             this.MissionAccept(1);
         }
     }
@@ -366,11 +371,10 @@ public class IdleData : BasePrefData<IdleData>
         if (decorate == null)
             return false;
 
-        // When the find check fails, the hint shown is the unlock condition's text, not the find
-        // condition's.
+        // When the find check fails, the hint shown is the find condition's text.
         if (!decorate.GetFinds().Check())
         {
-            BaseWndSingleton<WndHint, WndHintMono>.Instance.Show(decorate.GetUnlocks().GetLanguage());
+            BaseWndSingleton<WndHint, WndHintMono>.Instance.Show(decorate.GetFinds().GetLanguage());
             return false;
         }
         if (decorate.GetUnlocks()?.Check() == false)
