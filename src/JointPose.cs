@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 [Serializable]
@@ -17,7 +18,7 @@ public class PoseEntity
     /// </summary>
     public string GetQuaStr()
     {
-        return "new Quaternion(" + Qua.x + "f, " + Qua.y + "f, " + Qua.z + "f, " + Qua.w + "f)";
+        return "new Quaternion(" + Qua.x.ToString(CultureInfo.InvariantCulture) + "f, " + Qua.y.ToString(CultureInfo.InvariantCulture) + "f, " + Qua.z.ToString(CultureInfo.InvariantCulture) + "f, " + Qua.w.ToString(CultureInfo.InvariantCulture) + "f)";
     }
 
     public JointName JointName;
