@@ -276,7 +276,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         if (inReset)
         {
             inReset = false;
-            _clickAxisFingerCount--;
+            _clickAxisFingerCount = Math.Max(0, _clickAxisFingerCount - 1);
             return;
         }
         // Touch end fires for a press that never crossed the drag radius, for any skill button, or
