@@ -17,6 +17,10 @@ public class MgrMusic : MonoBehaviour
     /// </summary>
     private AudioSource BGMAudioSource;
     /// <summary>
+    /// Counts music requests so only the latest one may start playback when its load finishes.
+    /// </summary>
+    private int _bgmRequestId;
+    /// <summary>
     /// 音效AudioSource
     /// </summary>
     private AudioSource ShotAudioSource2D;
@@ -268,6 +272,7 @@ public class MgrMusic : MonoBehaviour
     /// <param name="volume"></param>
     public void BGMPlay(string clipName, float volume = 1)
     {
+        int requestId = ++_bgmRequestId;
         if (!isPlayBGM)
             return;
         // Only one music object exists at a time, so the old one is destroyed before any new one
@@ -283,7 +288,8 @@ public class MgrMusic : MonoBehaviour
         // the load.
         AddressableLoader.Load<AudioClip>(clipName, (clip) =>
         {
-            PlayLoopBGMAudioClip(clip, volume);
+            if (requestId == _bgmRequestId)
+                PlayLoopBGMAudioClip(clip, volume);
             AddClip(clip);
         });
     }
