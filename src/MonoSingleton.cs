@@ -15,7 +15,6 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
             if (m_Instance == null)
             { 
                 m_Instance = new GameObject(typeof(T).ToString(), typeof(T)).GetComponent<T>();
-                m_Instance.Init();
             }
             return m_Instance;
         }
@@ -46,9 +45,9 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
 
     protected virtual void Init() { }
     protected virtual void DisInit() { }
-    void OnDestory()
+    void OnDestroy()
     {
-        if(m_Instance != null)
+        if(m_Instance == this)
         {
             DisInit();
             m_Instance = null;
