@@ -1,6 +1,7 @@
 using System;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 
 
@@ -128,7 +129,9 @@ public class NetworkTime : BaseSingleton<NetworkTime>
             state.socket.EndConnect(ar);
             state.socket.Send(state.data);
             // The same state buffer is sent and then reused to receive the reply.
-            state.socket.BeginReceive(state.data, 0, state.data.Length, 0, new AsyncCallback(ReceiveCallBack), ar.AsyncState);
+            IAsyncResult receiveResult = state.socket.BeginReceive(state.data, 0, state.data.Length, 0, new AsyncCallback(ReceiveCallBack), ar.AsyncState);
+            // ReceiveTimeout does not apply to async receives; closing the socket ends the pending receive.
+            ThreadPool.RegisterWaitForSingleObject(receiveResult.AsyncWaitHandle, (o, timedOut) => { if (timedOut) state.socket.Close(); }, null, state.socket.ReceiveTimeout, true);
         }
         catch (Exception ex)
         {
