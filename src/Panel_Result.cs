@@ -268,7 +268,15 @@ public class Panel_Result : MonoBehaviour
             //--- 失败 ------
             int setStar = BasePrefData<PlayerRank>.Instance.Star;
             // isPlaying is cleared only once the fade is done.
-            tranStars.GetChild(setStar).GetChild(0).GetComponent<Image>().DOFade(0, .5f).SetDelay(.3f).SetUpdate(true).OnComplete(() => { isPlaying = false; });
+            var imgStar = tranStars.GetChild(setStar).GetChild(0).GetComponent<Image>();
+            imgStar.DOFade(0, .5f).SetDelay(.3f).SetUpdate(true).OnComplete(() =>
+            {
+                imgStar.gameObject.SetActive(false);
+                var cStar = imgStar.color;
+                cStar.a = 1;
+                imgStar.color = cStar;
+                isPlaying = false;
+            });
 
             PlayStarClip(false);
         }
@@ -303,6 +311,8 @@ public class Panel_Result : MonoBehaviour
                     }
 
                     seqRank.AppendInterval(.3f);
+
+                    index = 0;
 
                     // These star tweens run inside seqRank, which is set to unscaled time, so they
                     // still play while timeScale is 0.
