@@ -167,13 +167,16 @@ public class PlayerBag : BasePrefData<PlayerBag>
         if (BaseRefDataSingleton<RefItemList, ItemData>.Instance.Get(id) == null)
             return;
 
-        // All chests from one call share a time prefix and differ by index, e.g. "1700000000#0",
-        // "1700000000#1".
+        // All chests from one call share a time prefix and differ by the next unused index, e.g.
+        // "1700000000#0", "1700000000#1".
         var uid = CommonFunction.GetLongTime(DateTime.Now);
+        var n = 0;
         for (int i = 0; i < num; i++)
         {
+            while (ChestData.Exists(c => c.Uid == uid + "#" + n)) n++;
             var item = new Item();
-            item.Uid = uid + "#" + i;
+            item.Uid = uid + "#" + n;
+            n++;
             item.Id = id;
             item.Num = 1;
             ChestData.Add(item);

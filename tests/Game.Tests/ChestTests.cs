@@ -146,6 +146,11 @@ public class ChestTests
         Assert.Equal(3, Bag.Data.Count);
         Host.Wait(3);
         Assert.Equal("剩余4个", TestGame.Text(Reward + "goGameChestCount/txtGameChestCount"));
+
+        // Chests granted twice within a second still get uids of their own.
+        Bag.AddChest(2001, 1);
+        Bag.AddChest(2001, 2);
+        Assert.Equal(Bag.ChestData.Count, Bag.ChestData.Select(i => i.Uid).Distinct().Count());
         TestGame.AssertNoErrors();
     }
 }
