@@ -34,7 +34,7 @@ public class HitFlyState : LandState
     {
         base.Start();
         _delayChange = false;
-        _ctrl.AIPath.Stop();
+        _ctrl.AIPath?.Stop();
         _ctrl.JointComp.ActivateRagdoll(_ctrl.JointComp.DriveOff);
         _ctrl.JointComp.ClearHand();
 

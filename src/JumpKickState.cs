@@ -61,7 +61,7 @@ public class JumpKickState : LandState
 		// The handler only clears _playing; the state switch happens on the next Update, so that
 		// switch never runs inside the notifier's callback.
 		_ctrl.Notify.add(NotifyType.EVENT_JUMP_KICKING, JumpKickEnd);
-		this._ctrl.AIPath.Stop();
+		this._ctrl.AIPath?.Stop();
 		this._ctrl.AnimatorComp.NoAction();
 		this._ctrl.AnimatorComp.KickAtk(true);
 		SetJoint();

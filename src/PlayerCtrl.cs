@@ -182,7 +182,8 @@ public class PlayerCtrl : MonoBehaviour
             if(GameModeManager.IsGuide || GameModeManager.Instance.Mode == GameModeType.GuideWpon) {
                 return;
             }
-            AIPath.enabled = true;
+            if (AIPath != null)
+                AIPath.enabled = true;
             BehaviorTree?.EnableBehavior();
         }
     }
