@@ -113,6 +113,7 @@ public class ScrollButton : MonoBehaviour
     {
         width = w;
         selected = select;
+        SetText();
         if (!IsLock)
         {
             imgIcon.sprite = selected ? Data.IconSelected : Data.IconNormal;
