@@ -39,6 +39,7 @@ public class State_HeadAtk : AnimatorState
         _joints.Body.Joint.angularXDrive = _joints.CoreStiffness;
         _joints.Body.Joint.angularYZDrive = _joints.CoreStiffness;
         _headHit = false;
+        _sprint = false;
         _animator.HeadAtk(false);
         _joints.Body.Joint.targetRotation = new Quaternion(0, 0, 0, 1);
 
