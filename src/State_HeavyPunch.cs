@@ -52,11 +52,17 @@ public class State_HeavyPunch : AnimatorState
 		if (_delayLeftYield != null)
 		{
 			_ctrl.StopCoroutine(_delayLeftYield);
+			_animator.Params.HeavyLeftCheckingDmg = false;
+			_joints.UpperArm_L.Joint.targetRotation = _joints.UpperLeftArmTarget;
+			_joints.LowerArm_L.Joint.targetRotation = _joints.LowerLeftArmTarget;
 		}
 
 		if (_delayRightYield != null)
 		{
 			_ctrl.StopCoroutine(_delayRightYield);
+			_animator.Params.HeavyRightCheckingDmg = false;
+			_joints.UpperArm_R.Joint.targetRotation = _joints.UpperRightArmTarget;
+			_joints.LowerArm_R.Joint.targetRotation = _joints.LowerRightArmTarget;
 		}
 
 		_ctrl.Notify.release(EventKey.MoveJoy, ChoosePunch);
