@@ -86,13 +86,13 @@ public class State_JumpKick : AnimatorState
 		//加速度 = 朝向 * 当前速度
 		_ctrl.JointComp.Root.Rigid.velocity
 			= _ctrl.WindVel 
-			  + Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0) * new Vector3(_dir.x, 0, _dir.y) *
+			  + Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0) * new Vector3(_dir.x, 0, _dir.z) *
 			  _ctrl.CurSpeed * (1 + _ctrl.AddSpeedPercent) + new Vector3(0, _ctrl.JointComp.Root.Rigid.velocity.y, 0);
 
 		//且目标朝向为该方向
 		Quaternion local =
 			Quaternion.Euler(0, Camera.main.transform.eulerAngles.y, 0) *
-			Quaternion.LookRotation(new Vector3(_dir.x, 0, _dir.y));
+			Quaternion.LookRotation(new Vector3(_dir.x, 0, _dir.z));
 
 		local.x = _ctrl.JointComp.Root.Joint.targetRotation.x;
 
