@@ -50,9 +50,9 @@ public class TextDataCache : MonoBehaviour
             txt.fontSizeMin = MinSzie;
             txt.fontSizeMax = MaxSize;
         }
-        // Only horizontal wrap with free vertical overflow gives word wrapping with Overflow;
-        // every other combination turns wrapping off and truncates.
-        txt.enableWordWrapping = verticalOverflow == VerticalWrapMode.Overflow && horizontalOverflow == HorizontalWrapMode.Wrap;
+        // Horizontal wrap gives word wrapping; only wrap with free vertical overflow keeps Overflow,
+        // every other combination truncates.
+        txt.enableWordWrapping = horizontalOverflow == HorizontalWrapMode.Wrap;
         txt.overflowMode = (horizontalOverflow == HorizontalWrapMode.Wrap && verticalOverflow == VerticalWrapMode.Overflow) ? TMPro.TextOverflowModes.Overflow : TMPro.TextOverflowModes.Truncate;
 
         (txt.transform as RectTransform).sizeDelta = sizeDelta;
