@@ -226,6 +226,8 @@ public class UIModelRenderer : MonoBehaviour
             if (uiCamera == null)
             {
                 GetUICamera();
+                if (uiCamera == null)
+                    m_goCamera.SetActive(true);
             }
             else
             {
@@ -243,8 +245,9 @@ public class UIModelRenderer : MonoBehaviour
     bool IsVisible(Camera camera, Vector3[] worldPositions)
     {
         // A corner is visible when x, y and z each lie strictly between -w and w in clip space;
-        // one visible corner keeps the camera on.
+        // one visible corner keeps the camera on, as does a rect whose corners span the viewport.
         Matrix4x4 view = camera.cullingMatrix;
+        float minX = float.MaxValue, maxX = float.MinValue, minY = float.MaxValue, maxY = float.MinValue;
         foreach (var worldPosition in worldPositions)
         {
             Vector4 clipPosition = worldPosition;
@@ -256,8 +259,13 @@ public class UIModelRenderer : MonoBehaviour
             {
                 return true;
             }
+            if (pos.w > 0 && pos.w > pos.z && -pos.w < pos.z)
+            {
+                minX = Mathf.Min(minX, pos.x / pos.w); maxX = Mathf.Max(maxX, pos.x / pos.w);
+                minY = Mathf.Min(minY, pos.y / pos.w); maxY = Mathf.Max(maxY, pos.y / pos.w);
+            }
         }
-        return false;
+        return minX < 1 && maxX > -1 && minY < 1 && maxY > -1;
     }
 
     bool cameraCulling = true;
