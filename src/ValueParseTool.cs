@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Security.Cryptography;
 using UnityEngine;
 public static class ValueParseTool
@@ -11,8 +12,8 @@ public static class ValueParseTool
 
     public static float ToFloat(this string str)
     {
-        // Uses the current culture, so the decimal separator depends on device settings.
-        return float.Parse(str);
+        // Uses the invariant culture, so the decimal separator is always a dot.
+        return float.Parse(str, CultureInfo.InvariantCulture);
     }
 
     /// <summary>
@@ -47,12 +48,12 @@ public static class ValueParseTool
     public static string Vector3ToStr(this Vector3 vec, char separator = '|')
     {
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
-        // Numbers are written with the current culture, the same one ToFloat parses with.
-        sb.Append(vec.x);
+        // Numbers are written with the invariant culture, the same one ToFloat parses with.
+        sb.Append(vec.x.ToString(CultureInfo.InvariantCulture));
         sb.Append(separator);
-        sb.Append(vec.y);
+        sb.Append(vec.y.ToString(CultureInfo.InvariantCulture));
         sb.Append(separator);
-        sb.Append(vec.z);
+        sb.Append(vec.z.ToString(CultureInfo.InvariantCulture));
         return sb.ToString();
     }
 
