@@ -40,6 +40,8 @@ public class WakeUpState : LandState
 	public override void Start()
 	{
 		base.Start();
+		_onGround = false;
+		_startCheck = false;
 
 		// Runs on GameModeManager rather than the controller, so it keeps going even if the player
 		// object is disabled.
