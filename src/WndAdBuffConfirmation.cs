@@ -30,6 +30,7 @@ public class WndAdBuffConfirmation : BaseWndSingleton<WndAdBuffConfirmation, Wnd
         SetTxt(mono.txtTitle, 2268);
         SetTxt(mono.txtClose, 2269);
         SetBuffGrid();
+        mono.transGrid.SetVisible(true);
         mono.goDesc.SetActive(false);
         mono.btnRandom.SetActive(true);
         SetTxt(mono.txtRandom, 2076); //全要
