@@ -350,9 +350,10 @@ public class WndEquip : BaseWndSingleton<WndEquip, WndEquipMono>
             if (!CommonFunction.CanBuyByGD(gold)) continue;
             // Each step consumes three copies: ava[i] is upgraded and the next two are removed.
             // With 7 copies, i = 0 merges 0..2, then i + 5 = 5 < 7 so i = 3 merges 3..5, then i +
-            // 5 = 8 >= 7 stops, leaving one copy. Gold is checked only once before the loop.
+            // 5 = 8 >= 7 stops, leaving one copy. Gold is checked again before each merge.
             for (int i = 0; i < ava.Count; i += 3)
             {
+                if (!CommonFunction.CanBuyByGD(gold)) break;
                 // 升级
                 BasePrefData<PlayerBag>.Instance.Upgrade(ava[i].Uid);
                 BasePrefData<PlayerBag>.Instance.Remove(ava[i + 1].Uid);
@@ -465,7 +466,8 @@ public class WndEquip : BaseWndSingleton<WndEquip, WndEquipMono>
             {
                 // The bag candidate is returned as its on-screen cell, so it depends on that row
                 // being shown.
-                return this.mono.gridView.GetShownItemByItemIndex(i).GetComponent<WndItemBag>();
+                LoopGridViewItem shown = this.mono.gridView.GetShownItemByItemIndex(i);
+                if (shown != null) return shown.GetComponent<WndItemBag>();
             }
         }
         return null;

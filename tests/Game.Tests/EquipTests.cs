@@ -97,6 +97,14 @@ public class EquipTests
         Host.Click(Equip + "btnUpgrade");
         Host.Step(1);
         Assert.Equal(3, Bag.GetMaterials(120001).Count);
+
+        // Gold for one merge merges one triple of six copies.
+        Bag.Data.AddRange(new[] { "h4", "h5", "h6" }.Select(uid => new PlayerBag.Item { Uid = uid, Id = 120001, Num = 1 }));
+        BasePrefData<PlayerData>.Instance.InfiniteGold = Worn.GetUpgradeCost(RefItemList.Instance.Get(120001).Quality);
+        Host.Click(Equip + "btnUpgrade");
+        Host.Step(1);
+        Assert.Equal(3, Bag.GetMaterials(120001).Count);
+        Assert.Equal(0, BasePrefData<PlayerData>.Instance.InfiniteGold);
         TestGame.AssertNoErrors();
     }
 
