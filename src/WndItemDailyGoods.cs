@@ -144,7 +144,7 @@ public class WndItemDailyGoods : MonoBehaviour
 
                     CommonFunction.ProcessingPlayerGold(BasePrefData<PlayerData>.Instance.InfiniteGold, false, () =>
                     {
-                        CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = 1 });
+                        CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = Good.Num });
 
                         OnPurchased?.Invoke(Good.Uid);
 
@@ -156,7 +156,7 @@ public class WndItemDailyGoods : MonoBehaviour
             {
                 CommonFunction.ProcessingPlayerGold(Cost, false, () =>
                 {
-                    CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = 1 });
+                    CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = Good.Num });
 
                     OnPurchased?.Invoke(Good.Uid);
 
@@ -168,7 +168,7 @@ public class WndItemDailyGoods : MonoBehaviour
         {
             CommonFunction.ProcessingPlayerCT(Cost, false, () =>
             {
-                CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = 1 });
+                CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = Good.Num });
 
                 OnPurchased?.Invoke(Good.Uid);
 
@@ -179,7 +179,7 @@ public class WndItemDailyGoods : MonoBehaviour
         {
             CommonFunction.ProcessingSkinCoin(Cost, false, () =>
             {
-                // Skin goods grant Good.Num units; the other currencies always grant one unit.
+                // Skin goods grant Good.Num units, as the other currencies do.
                 CommonFunction.AddNewReward(new RewardData() { RewardType = RewardType.Item, Id = Good.Id, Num = Good.Num });
 
                 WndRole.Instance.RefreshRoleView();
