@@ -87,6 +87,9 @@ public class WndItemDailyShop : MonoBehaviour
         foreach (var item in goods)
             item.RefreshLocalText();
 
+        if (data == null)
+            return;
+
         SetLocalText();
     }
 
