@@ -111,6 +111,10 @@ public class WndItemGameChest : MonoBehaviour
             OpenChest();
             return;
         }
+        if (Data == null)
+        {
+            return;
+        }
         BaseWndSingleton<WndGameChest, WndGameChestMono>.Instance.OnOpen(Data.Uid);
     }
 
