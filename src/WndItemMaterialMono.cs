@@ -40,6 +40,7 @@ public class WndItemMaterialMono : MonoBehaviour
 
 		imgQuality.enabled = true;
 		imgQuality.SetColor(CommonFunction.GetQualityColor(itemData.Quality));
+		imgIcon.enabled = true;
 		CommonFunction.SetSprite(imgIcon, itemData.IconName);
 		btnRemove.SetActive(true);
 
