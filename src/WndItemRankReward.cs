@@ -127,11 +127,11 @@ public class WndItemRankReward : MonoBehaviour
         // The highlighted state shows only while something is claimable: reached and at least one
         // of the two rewards still unclaimed.
         if (!isUnlock)
-            goDeactive.SetActive(false);
-        else if (recved && recvedAd)
-            goDeactive.SetActive(false);
-        else
             goDeactive.SetActive(true);
+        else if (recved && recvedAd)
+            goDeactive.SetActive(true);
+        else
+            goDeactive.SetActive(false);
         // Exactly one of the two states is shown.
         goActive.SetActive(!goDeactive.activeSelf);
     }

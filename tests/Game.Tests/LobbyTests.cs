@@ -240,6 +240,7 @@ public class LobbyTests
         Host.Click(Main + "rankReward/goRankReward");
         string row = "MgrMainUI/wndRankRewardMono/LoopListView/content/Item0(Clone)/";
         Assert.True(Shown(row + "goCanRecv"));
+        Assert.True(Shown(row + "goActive"));
         Host.Click(row + "rewardMono");
         Host.Click(row + "rewardMono");
         Assert.Equal("1.5K", TestGame.Text(Main + "txtGold"));
