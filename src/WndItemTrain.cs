@@ -98,6 +98,7 @@ public class WndItemTrain : MonoBehaviour
         {
             CommonFunction.SetTxt(txtTitle, Data.Name_Local);
             CommonFunction.SetTxt(txtLevel, $"Lv.{runtimeData.Level}");
+            imgQuality.enabled = true;
             imgQuality.SetColor(CommonFunction.GetQualityColor(runtimeData.Quality));
 
             SetAttrTxt(runtimeData);
@@ -134,6 +135,8 @@ public class WndItemTrain : MonoBehaviour
         }
         else
         {
+            btnImprove.SetVisible(true);
+
             // Each quality step needs 40 more levels. At quality 2, level 80 gives floor(80/40)=2,
             // which permits improving, while level 79 gives 1, which does not.
             if (Mathf.FloorToInt(info.Level / 40f) >= info.Quality)
