@@ -209,7 +209,10 @@ public class WndNewMain : BaseWndSingleton<WndNewMain, WndNewMainMono>
         if (!BasePrefData<DailyTaskData>.Instance.IsUnLock)
             mono.btnDailyTask.SetVisible(false);
         else
+        {
+            mono.btnDailyTask.SetVisible(true);
             mono.goDailyTaskRedPoint.SetVisible(BasePrefData<DailyTaskData>.Instance.CanRecv);
+        }
     }
     #endregion
 
