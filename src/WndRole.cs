@@ -286,7 +286,7 @@ public class WndRole : BaseWndSingleton<WndRole, WndRoleMono>
         {
             // Clicking the item that is already selected does nothing and skips a redundant
             // refresh and model reload.
-            if (lastItem == obj as WndItemRole)
+            if (lastItem == obj as WndItemRole && data != null && lastItem.Data == data)
             {
                 return;
             }
