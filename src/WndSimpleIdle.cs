@@ -40,6 +40,7 @@ public class WndSimpleIdle : BaseWndSingleton<WndSimpleIdle, WndSimpleIdleMono>
         RefreshCurreny();
         RefreshLocalText();
         RefreshMissionState();
+        RefreshAward();
     }
 
     public void BindSceneCamera(Camera camera)
