@@ -108,7 +108,7 @@ public abstract class WponLogicBase : MonoBehaviour
     /// <summary> 放下武器 </summary> 
     public virtual void Drop()
     {
-        if (Container.IsRole)
+        if (Container != null && Container.IsRole)
         {
             Container.Notify.broadcast(EventID.WuqiJishu, 0);
         }
