@@ -24,10 +24,15 @@ public class DailyTaskData : BasePrefData<DailyTaskData>
         }
     }
 
+    private static bool _listening;
+
     public DailyTaskData()
     {
-        // Registered in the constructor, so every instance created adds another listener.
-        Messenger<MgrTask.TaskType, string, long>.AddListener("TaskRecord", Record); //监听任务事件
+        // Registered once, for whichever instance is loaded, however many instances are created.
+        if (_listening)
+            return;
+        _listening = true;
+        Messenger<MgrTask.TaskType, string, long>.AddListener("TaskRecord", (type, condition, num) => BasePrefData<DailyTaskData>.instance?.Record(type, condition, num)); //监听任务事件
     }
 
     public bool CanRecv
