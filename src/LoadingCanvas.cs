@@ -74,7 +74,7 @@ public class LoadingCanvas : MonoBehaviour
     {
         if (WndToutorial.FristLogin)
         {
-            // Runs only on first login. Without a first combat it loads the game scene; with one
+            // Runs only on first login. At the first combat it loads the game scene; before it,
             // it shows the wait panel and loads the guide.
             if (WndToutorial.IsFristCombat)
             {
