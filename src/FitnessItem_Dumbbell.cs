@@ -19,8 +19,7 @@ public class FitnessItem_Dumbbell : FitnessItemBase
         if (Model != null)
             GamePool.Ins.RecycleGO(Model.name, Model.transform);
         foreach (Transform t in _models)
-            if (Model == null || t != Model.transform)
-                GamePool.Ins.RecycleGO(t.name, t);
+            GamePool.Ins.RecycleGO(t.name, t);
         _models.Clear();
         // Exactly two models are requested, one for each of TransArr[0] and TransArr[1]; fewer
         // entries throw.
