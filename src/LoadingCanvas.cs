@@ -110,8 +110,8 @@ public class LoadingCanvas : MonoBehaviour
     public void CloseAdLoad()
     {
         // The callback runs only when a wait is still showing and its coroutine is still stored.
-        // When the coroutine finishes by itself it hides adWait, so a later CloseAdLoad returns
-        // early and the callback does not run.
+        // When the coroutine finishes by itself it hides adWait and runs the callback itself if the
+        // ad got ready, so a later CloseAdLoad returns early and the callback does not run twice.
         if (!adWait.activeSelf)
             return;
         if (coroutineAd != null)
@@ -139,10 +139,11 @@ public class LoadingCanvas : MonoBehaviour
             }
         }
         adWait.SetActive(false);
-        // Shows hint 2092 when the wait reached the timeout.
+        // Shows hint 2092 when the wait reached the timeout; a ready ad is shown through the callback.
         if (timeout >= sec)
         {
             WndHint.Instance.Show(2092);
         }
+        else adLoaded?.Invoke();
     }
 }

@@ -70,9 +70,10 @@ public class RangedWpon_SpringGun : RangedWponLogic
             this.ActivePartCollider(true);
             this.CanMove = false;
         }
-        if(this.PlayFx)
+        // Only the effect is played: the ranged base would also fire a copy of the bullet part.
+        if(this.PlayFx && this.Fx != null)
         {
-            base.ActionFx(active);
+            this.Fx.SetActive(active);
         }
     }
 

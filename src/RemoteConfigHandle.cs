@@ -14,11 +14,11 @@ public class RemoteConfigHandle {
     }
 
     private void HandleRemoteSettings(bool wasUpdatedFromServer, bool settingsChanged, int serverResponse) {
-        // Ready only turns true on a server update; a cached or failed response leaves it false so
-        // GetSettings can still time out.
-        Ready = wasUpdatedFromServer;
+        // Ready only turns true on a server update; a cached or failed response leaves it as it was,
+        // so GetSettings can still time out and a timeout's release stands.
+        Ready |= wasUpdatedFromServer;
 
-        if (Ready) {
+        if (wasUpdatedFromServer) {
             // Without a server value the review flag defaults to true.
             InReview = RemoteSettings.GetBool("OpenKey", true);
             RankLv = RemoteSettings.GetString("RankLv", string.Empty);
@@ -26,6 +26,7 @@ public class RemoteConfigHandle {
             Debug.Log($"RemoteConfigHandle.InReview:{InReview}");
 
             OnResponsed?.Invoke();
+            OnResponsed = null;
         }
     }
 
@@ -38,6 +39,7 @@ public class RemoteConfigHandle {
             Ready = true;
             InReview = true;
             OnResponsed?.Invoke();
+            OnResponsed = null;
         }
     }
 
@@ -46,7 +48,7 @@ public class RemoteConfigHandle {
         if (Ready) {
             action.Invoke();
         } else {
-            // Callbacks added here run once Ready is set, from either the server handler or the
+            // Callbacks added here run once, when Ready is set, from either the server handler or the
             // timeout.
             OnResponsed += action;
         }

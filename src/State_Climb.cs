@@ -28,7 +28,7 @@ public class State_Climb : AnimatorState
     public override void Init()
     {
         _transitionList.Add(new Transition_Climb2SwimIdle(this, _animator.Upper.SwimIdle, _animator.Params));
-        _transitionList.Add(new Transition_Climb2UpperIdle(this, _animator.Upper.SwimIdle, _animator.Params));
+        _transitionList.Add(new Transition_Climb2UpperIdle(this, _animator.Upper.UpperIdle, _animator.Params));
     }
 
     public override void End()

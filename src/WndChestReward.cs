@@ -70,8 +70,7 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
             mono.goRewardItem.SetVisible(true);
             mono.goRewardItems.SetVisible(false);
 
-            // A null reward closes the window before anything is granted. This check applies only
-            // to the single-reward path.
+            // A null reward closes the window before anything is granted.
             var reward = GetDrop(openType).GetReward();
             if (reward == null)
             {
@@ -110,10 +109,16 @@ public class WndChestReward : BaseWndSingleton<WndChestReward, WndChestRewardMon
 
             drops.Clear();
 
-            // GetReward results are not null-checked here, unlike the single-reward path.
+            // As on the single-reward path, a null reward closes the window before anything is granted.
             for (int i = 0; i < count; i++)
             {
-                drops.Add(GetDrop(openType).GetReward());
+                var reward = GetDrop(openType).GetReward();
+                if (reward == null)
+                {
+                    OnClose();
+                    return;
+                }
+                drops.Add(reward);
             }
 
             // Once the combat guide is over, the first drop is replaced with a fixed item. This

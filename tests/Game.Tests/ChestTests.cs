@@ -131,6 +131,11 @@ public class ChestTests
         Host.Click(Reward + "goButton/btnReturn");
         Assert.False(Shown(Reward));
         Assert.Equal(3, Bag.Data.Sum(i => i.Num));
+        // A drop row without a reward closes the chest window before anything is granted, for several rewards too.
+        RefDropList.Instance.refList.Add(new DropData { Group = 9, Weight = 1 });
+        WndChestReward.Instance.OpenChest(9, 0, 2);
+        Assert.False(Shown(Reward));
+        Assert.Equal(3, Bag.Data.Sum(i => i.Num));
         TestGame.AssertNoErrors();
     }
 

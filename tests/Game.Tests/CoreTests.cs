@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using Player;
 using UnityEngine;
 using Xunit;
@@ -183,6 +184,23 @@ public class CoreTests
         Host.Wait(1);
         Assert.Equal((1, 0, 1), (fired, removed, scaled));
         TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void RemoteSettingsReleaseTheirWaitingCallersOnceAtTheTimeout()
+    {
+        TestGame.Boot();
+        int calls = 0;
+        RemoteConfigHandle.RegisterCallback(() => calls++);
+        Assert.Equal(0, calls);
+        Host.Wait(2.5f);
+        Assert.Equal((1, true, true), (calls, RemoteConfigHandle.Ready, RemoteConfigHandle.InReview));
+        // Late answers, a cached one and then one from the server, as the engine raises them.
+        var answer = typeof(RemoteConfigHandle).GetMethod("HandleRemoteSettings", BindingFlags.NonPublic | BindingFlags.Instance);
+        answer.Invoke(new RemoteConfigHandle(), new object[] { false, false, 0 });
+        Assert.True(RemoteConfigHandle.Ready);
+        answer.Invoke(new RemoteConfigHandle(), new object[] { true, true, 200 });
+        Assert.Equal(1, calls);
     }
 
     [Fact]

@@ -342,9 +342,12 @@ public class FighterTests
         enemy = Standing();
         hp = enemy.HP;
         Close(enemy, 4);
+        spring.PlayFx = true;
         Host.Click(Joy + "FightCommonBtn");
         Host.Step(10);
         Assert.True(spring.Bullet.transform.localPosition.z > 0.5f);
+        // Its effect fires no second bullet.
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Bullet_SpringGun>(), b => b != spring.Bullet);
         Assert.False(spring.CanMove);
         Touch(spring.Bullet, enemy);
         Assert.Equal(Mathf.Max(0, hp - Player.DamageHand - Player.DamageWeapon), enemy.HP);
@@ -479,6 +482,24 @@ public class FighterTests
         Assert.Equal("1", TestGame.Text("FightUIMgr/console/goScored/Score1/txtScore"));
         Host.Wait(2.1f);
         Assert.False(armed.gameObject.activeSelf);
+        TestGame.AssertNoErrors();
+    }
+
+    [Fact]
+    public void AClimbEndsStraightInTheUpperBodyIdle()
+    {
+        Fight();
+        // A grabbable wall a metre in front of the player, then gone, as when it climbs over the top.
+        var wall = new GameObject("Wall") { layer = LayerManager.Ground, tag = PlayerStateCheck.CanBeGrabbed };
+        wall.transform.position = Player.JointComp.Body.trans.position + Player.JointComp.Root.trans.forward;
+        wall.AddComponent<MeshCollider>().sharedMesh = new Mesh { bounds = new Bounds(Vector3.zero, new Vector3(4, 4, 0.5f)) };
+        Player.SetBalanceState(PlayerState.Climb);
+        Host.Step(2);
+        Assert.Equal("Climb", Player.AnimatorComp.Upper.CurState.Name);
+        UnityEngine.Object.Destroy(wall);
+        Host.Step(2);
+        Assert.Equal(PlayerState.Balance, Player.State);
+        Assert.Equal("UpperIdle", Player.AnimatorComp.Upper.CurState.Name);
         TestGame.AssertNoErrors();
     }
 
